@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Its Start and Update are empty.
+/// </summary>
+public class CreateLevelObjectives : MonoBehaviour {
+	
+	void Start () {
+		
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class EndColider : MonoBehaviour
+{
+  void OnTriggerEnter(Collider other)
+  {
+    // Only the player object tagged "veik" can win; other colliders entering are ignored.
+    if (!other.gameObject.CompareTag("veik")) return;
+    var veikejas = other.GetComponent<Orbot.InGameHandling>();
+    veikejas.doWin();
+  }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class FallOnColide : MonoBehaviour
+{
+  void OnTriggerEnter(Collider other)
+  {
+    // Only the player tagged "veik" is made to fall.
+    if (!other.gameObject.CompareTag("veik")) return;
+    other.GetComponent<Orbot.InGameHandling>().fall();
+  }
+}

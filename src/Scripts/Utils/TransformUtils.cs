@@ -1,0 +1,65 @@
+using com.beltelor.TLPLib.Extensions;
+using UnityEngine;
+using System.Collections;
+using System;
+
+namespace Scripts.Utils {
+public static class TransformUtils {
+  public delegate void TransformAction<in T>(GameObject target, T start, T end, float timePassed); 
+
+  /// <summary>
+  /// Tweens each target from startFunc(target) to endFunc(start) over transformSpeedMs. If any
+  /// target loops, it ping-pongs forever, swapping start and end each pass.
+  /// </summary>
+  public static IEnumerator transformCoroutine<T>(OnTriggerMonoBehaviour.Target[] targets, int transformSpeedMs, Func<GameObject, T> startFunc, Func<T, T> endFunc, TransformAction<T> transformAction) {
+    var transformSpeed = transformSpeedMs / 1000f;
+    var starts = targets.map(t => startFunc(t.gameObject));
+    var ends = starts.map(endFunc);
+    var invoke = true;
+    var firstInvocation = true;
+
+    while (invoke) {
+      var startTime = Time.time;
+      var endTime = startTime + transformSpeed;
+      var hasLoop = false;
+
+      while (Time.time <= endTime) {
+        // Normalised progress; e.g. 500 ms with 0.25 s elapsed gives 0.5.
+        var timePassed = (Time.time - startTime) / transformSpeed;
+        hasLoop = invokeTransformAction(targets, transformAction, starts, hasLoop, firstInvocation, ends, timePassed);
+        yield return null;
+      }
+      // The last frame can stop short of 1, so the end value is applied exactly.
+      invokeTransformAction(targets, transformAction, starts, hasLoop, firstInvocation, ends, 1);
+
+      firstInvocation = false;
+
+      if (hasLoop) {
+        var tmp = starts;
+        starts = ends;
+        ends = tmp;
+      }
+      else {
+        invoke = false;
+      }
+    }
+  }
+
+  private static bool invokeTransformAction<T>(OnTriggerMonoBehaviour.Target[] targets, TransformAction<T> transformAction, T[] starts, bool hasLoop, bool firstInvocation, T[] ends, float timePassed) {
+    for (var i = 0; i < starts.Length; i++) {
+      var t = targets[i];
+      if (!hasLoop) {
+        if (t.loop) hasLoop = true;
+      }
+      // Non-looping targets move only during the first pass.
+      if (!t.loop && !firstInvocation) continue;
+
+      var start = starts[i];
+      var end = ends[i];
+
+      transformAction(t.gameObject, start, end, timePassed);
+    }
+
+    return hasLoop;
+  }
+}}
