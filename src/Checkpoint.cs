@@ -150,7 +150,7 @@ public class Checkpoint : MonoBehaviour {
     var futures = Enumerable.Range(0, players).Select(playerIdx => {
       var playerOrbot = checkpointOrbot.levelRun.orbots[playerIdx];
       var future = CheckpointSnapshot.apply(
-        playerIdx, playerOrbot.world, checkpointOrbot.world, Data.init(checkpointOrbot),
+        playerIdx, playerOrbot.world, checkpointOrbot.world, com.beltelor.tracker.Data.init(checkpointOrbot),
         6 / Mathf.Max(1, players/2)
       );
       future.onSuccess(snapshot => {

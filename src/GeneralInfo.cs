@@ -1,12 +1,11 @@
 using System;
 using System.Linq;
 using Analytics.Data;
-using com.beltelor.TLPLib.Functional;
+using Matching = com.beltelor.TLPLib.Functional.Matching;
 using Data;
 using UnityEngine;
 using Utils;
 using Screen = UnityEngine.Screen;
-using p = com.beltelor.TLPLib.Utilities.P;
 using Object = UnityEngine.Object;
 
 public static class GeneralInfo {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Menu;
 using Menu.Screens;
+using InGameScreen = Menu.InGameScreen;
 using Orbot;
 using com.beltelor.TLPLib.Extensions;
 

@@ -88,6 +88,7 @@ namespace Configuration {
       AnalogMappings = new [] {
         new InputControlMapping {
           Handle = "Left Stick X",
+          Target = InputControlType.LeftStickX,
           Source = Analog0
         },
 

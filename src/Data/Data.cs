@@ -9,7 +9,6 @@ using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 using Utils;
 using Utils.Facebook;
-using com.beltelor.TLPLib.Concurrent;
 using Texture = UnityEngine.Texture;
 
 namespace Data {

@@ -1,5 +1,4 @@
 using System;
-using com.beltelor.TLPLib.Data;
 using Data;
 using Utils;
 

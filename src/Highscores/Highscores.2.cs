@@ -1,11 +1,6 @@
 using System;
-using com.beltelor.TLPLib.Android;
-using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Exts;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Functional.Matching;
-using com.beltelor.TLPLib.Logger;
-using com.beltelor.TLPLib.Network;
 using com.beltelor.u3d_gps_bridge;
 using Data;
 using Menu.Popups;
@@ -14,8 +9,6 @@ using UnityEngine;
 using Utils;
 using Utils.PersistentStorage;
 using Device = Utils.Device;
-using Logger = com.beltelor.TLPLib.Logger.Logger;
-using MathUtil = Utils.MathUtil;
 
 namespace Highscores {
 /// <summary>

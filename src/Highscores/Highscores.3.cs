@@ -1,13 +1,10 @@
 using System;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Logger;
 using Menu.Popups;
 using Menu.Screens;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.SocialPlatforms.GameCenter;
 using Utils.PersistentStorage;
-using Logger = com.beltelor.TLPLib.Logger.Logger;
 using Score = UnityEngine.SocialPlatforms.IScore;
 
 namespace Highscores {

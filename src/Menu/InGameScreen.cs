@@ -1,27 +1,12 @@
 using System;
 using UnityEngine;
 using System.Linq;
-using Menu.Panels;
 using Scripts.Menu;
 using Menu.Screens;
 using Data;
-using Data.Source;
 using com.beltelor.TLPGame;
-using Purchasing;
 
-using Menu.Data;
-using GameHelper;
 using Utils;
-using Thyrr.Gui;
-using Menu.Core;
-using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Functional;
-using Facebook.MiniJSONFB;
-using Session;
-using FeatureFlags;
-using HonestAnalytics;
-using UI;
-using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Functional.Matching;
 
 namespace Menu {

@@ -3,24 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using com.beltelor.TLPGame;
 using UnityEngine;
-using Purchasing;
 
-using Menu.Core;
-using com.beltelor.TLPLib.Concurrent;
 
-using Data.Source;
-using com.beltelor.TLPLib.Data;
-using Data.Source.Json;
 using Analytics;
-using Session;
-using FeatureFlags;
-using com.beltelor.TLPLib.Android;
-using com.beltelor.TLPLib.Logger;
-using DI;
-using Jobs;
 using Menu;
 using Menu.Screens;
-using UI.Cutscenes;
 using Coroutine = com.beltelor.TLPLib.Concurrent.Coroutine;
 
 namespace Menu {

@@ -2,7 +2,6 @@ using System;
 using Analytics;
 using utils;
 using Highscores;
-using Highscores.Screens;
 using Menu.Screens;
 using UnityEngine;
 using Utils;

@@ -8,6 +8,8 @@ namespace Menu
 	/// </summary>
 	public abstract class ScreenBase
 	{
+		public enum CameraMoveDirection { Left, Right }
+
 		public readonly Menu menu;
 
 		protected ScreenBase(Menu menu)

@@ -9,7 +9,6 @@ using UnityEngine;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Reactive;
 using System.Linq;
 using Utils;
 
@@ -213,7 +212,7 @@ namespace Orbot {
             return true;
         }
 
-        public void doTeleportEffect(float destroyAfter) {
+        public void doTeleportEffect(float destroyAfter = 1f) {
             var t = transform;
             var go = (GameObject) Instantiate(teleportEffect, t.position, Quaternion.identity);
             go.setLayerRecursively(playerLayer);

@@ -1,6 +1,5 @@
 using System;
 using com.beltelor.TLPLib.Extensions;
-using com.beltelor.TLPLib.Functional;
 
 namespace Store {
 	/// <summary>

@@ -3,7 +3,6 @@ using System.Linq;
 using InControl;
 using com.beltelor.TLPLib.Android;
 using com.beltelor.TLPLib.Functional;
-using Facebook;
 using UnityEngine;
 
 namespace Utils {
@@ -37,6 +36,8 @@ namespace Utils {
     /// True whenever any input device is connected, of any kind.
     /// </summary>
     public static bool hasController { get { return InputManager.Devices.Count != 0; } }
+
+    public static float pixelDensity { get { return Screen.dpi; } }
 
     public static bool devBuild { get { return Debug.isDebugBuild; } }
     

@@ -1,6 +1,4 @@
 using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Functional;
-using Facebook.MiniJSON;
 using Menu;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using System;
-using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Functional;
 using Facebook;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using Analytics.Data;
 using Data;
 using Menu;
 using UnityEngine;

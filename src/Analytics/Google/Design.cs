@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Analytics.Data;
 using Data;
 using com.beltelor.GoogleAnalytics;
 using Menu;

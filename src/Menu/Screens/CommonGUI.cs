@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using Data;
 using Menu.Screens.Components;
-using Scripts.Ads;
 using UnityEngine;
 using Utils;
 using Screen = UnityEngine.Screen;

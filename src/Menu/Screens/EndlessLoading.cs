@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib.Concurrent;
 using Data;
 
 using UnityEngine;

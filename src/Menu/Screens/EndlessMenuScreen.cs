@@ -5,11 +5,10 @@ using Utils;
 using utils;
 using Facebook;
 using Utils.Facebook;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 
 
 namespace Menu.Screens {

@@ -1,4 +1,3 @@
-using Gamestick;
 using UnityEngine;
 using Utils;
 

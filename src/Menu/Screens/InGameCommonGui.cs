@@ -1,5 +1,4 @@
 using System;
-using Menu.InGame;
 using Orbot;
 using UnityEngine;
 using Utils;

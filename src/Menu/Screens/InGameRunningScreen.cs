@@ -1,5 +1,5 @@
 namespace Menu.Screens {
-    public abstract class InGameRunningScreen : InGameScreen {
+    public abstract class InGameRunningScreen : global::Menu.InGameScreen {
         public readonly GameResources gameResources;
 
         protected InGameRunningScreen(ScreenBase previous, Data.GameMode gameMode, GameResources gameResources, bool withoutMenuButton = false, bool withBlackBackground = true, bool hideTopButtons = false)

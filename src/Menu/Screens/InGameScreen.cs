@@ -1,17 +1,10 @@
-using Menu.InGame;
 using UnityEngine;
 using Utils;
 using Object = UnityEngine.Object;
-using TLPLib = com.beltelor.TLPLib;
 using TLPGame = com.beltelor.TLPGame.TLPGame;
-using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Logging;
-using com.beltelor.TLPLib.Functional;
-using Data.Stats;
-using Mathos.Parser;
 using Scripts.Menu;
-using Scripts.Extensions.User;
 using Scripts;
+using MainMenu = Menu.Screens.MenuSelectScreen;
 
 namespace Menu.Screens {
     /// <summary>
@@ -121,13 +114,20 @@ namespace Menu.Screens {
 
         protected void transitionToLevelPaused() {
             // Pausing assumes this is a LevelRun; any other screen passes null to LevelPaused.
-            menu.screen = new LevelPaused(this as LevelRun);
+            menu.screen = new LevelPaused((ScreenBase) this as LevelRun);
         }
         
         public void moveCamera(ScreenBase.CameraMoveDirection cameraMoveDirection) {
             // Left moves by -10 and right by +10 over 0.2 seconds.
             float direction = cameraMoveDirection == ScreenBase.CameraMoveDirection.Left ? -10 : 10;
             menu.StartCoroutine(switchWorld(direction, 0.2f));
+        }
+
+        System.Collections.IEnumerator switchWorld(float shift, float duration) {
+            for (var t = 0f; t < duration; t += Time.deltaTime) {
+                Camera.main.transform.position += new Vector3(shift * Mathf.Min(Time.deltaTime, duration - t) / duration, 0, 0);
+                yield return null;
+            }
         }
     }
 }

@@ -1,11 +1,8 @@
-using Gamestick;
 using Scripts;
 using UnityEngine;
 using Utils;
 using TLPLib = com.beltelor.TLPLib;
 using TLPGame = com.beltelor.TLPGame.TLPGame;
-using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Logging;
 using com.beltelor.TLPLib.Functional;
 
 namespace Menu.Screens {

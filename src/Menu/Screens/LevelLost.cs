@@ -1,9 +1,6 @@
-using Data.Stats;
-using Scripts.Extensions.User;
 using Assets.Scripts.Menu;
 using UnityEngine;
 using Utils;
-using Mathos.Parser;
 using Object = UnityEngine.Object;
 using TLPGame = com.beltelor.TLPGame.TLPGame;
 namespace Menu.Screens {

@@ -1,4 +1,3 @@
-using Menu.InGame;
 using Orbot;
 using UnityEngine;
 using Utils;

@@ -4,7 +4,7 @@ using UnityEngine;
 using Utils;
 
 namespace Menu.Screens {
-  class LevelStart : InGameScreen {
+  class LevelStart : global::Menu.InGameScreen {
     private TextureDetails tiltTexture;
     private TextureDetails touchTexture;
     private float startTime;

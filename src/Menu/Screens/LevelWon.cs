@@ -59,7 +59,7 @@ namespace Menu.Screens {
 			loadedTime=Time.realtimeSinceStartup;
 			// The interstitial is queued through onSuccess, so it runs only once the ads object
 			// reports success.
-			LORVARELGame.instance.ads.onSuccess(ads => ads.showInterstitial());
+			com.beltelor.TLPGame.TLPGame.instance.ads.onSuccess(ads => ads.showInterstitial());
 		}
 
 		protected override void pauseAction() { doRetry(); }
@@ -68,7 +68,7 @@ namespace Menu.Screens {
 		public override void OnGUI() {
 			base.OnGUI();
 			if(TextureDetailsExtensions.button(btnNext)) { doNext(); }
-			OGUI.DrawOutline(new Rect(Screen.width/leftDiv, Screen.height/topDiv-Screen.height/16, Screen.width/2.2f, Screen.height/20), "Level completed!", InGameScreen.titleStyle, blueish);
+			OGUI.DrawOutline(new Rect(Screen.width/leftDiv, Screen.height/topDiv-Screen.height/16, Screen.width/2.2f, Screen.height/20), "Level completed!", titleStyle, blueish);
 
 			// Elapsed real time is used rather than scaled game time, so the slide-in keeps moving
 			// even if Time.timeScale is paused.
@@ -133,7 +133,7 @@ namespace Menu.Screens {
 			if(Mathf.FloorToInt(Time.time*2)%2 == 0) {
 				// The x offset shrinks from 5.5*push to 0 as time passes, so the text slides in
 				// from the right and then stays put.
-				if(bonusCoinsAwarded) { OGUI.DrawOutline(new Rect(Screen.width/leftDiv+Mathf.Max(0, 5.5f-(Time.realtimeSinceStartup-loadedTime)*textShiftSpeed)*push, Screen.height/3.3f+Screen.height*0.5f, Screen.width/2.2f, Screen.height/20), $"{300} coins awarded!", InGameScreen.centerStyleMin, Color.black); }
+				if(bonusCoinsAwarded) { OGUI.DrawOutline(new Rect(Screen.width/leftDiv+Mathf.Max(0, 5.5f-(Time.realtimeSinceStartup-loadedTime)*textShiftSpeed)*push, Screen.height/3.3f+Screen.height*0.5f, Screen.width/2.2f, Screen.height/20), $"{300} coins awarded!", centerStyleMin, Color.black); }
 				if(highscoreResult.isBetterTime) {
 					if(tBestTime==null) { tBestTime=Resources.Load("bestTime") as Texture; }
 					GUI.DrawTexture(new Rect(Screen.width/(leftDiv*0.55f), Screen.height/3.5f+Screen.height*3f/15f, Screen.height*0.15f, Screen.height*0.15f), tBestTime);

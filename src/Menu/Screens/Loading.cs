@@ -3,7 +3,7 @@ using System.Linq;
 using Analytics;
 using Data;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib.Concurrent;
 
 namespace Menu.Screens {
 	/// <summary>

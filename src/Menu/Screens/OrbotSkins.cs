@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Analytics;
@@ -6,7 +7,7 @@ using Data;
 using Highscores;
 using UnityEngine;
 using Utils;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 
 
 namespace Menu.Screens {

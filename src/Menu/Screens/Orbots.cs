@@ -1,8 +1,6 @@
 using System;
 using com.beltelor.TLPGame;
-using Injectors;
 using Scripts.Menu;
-using com.beltelor.TLPLib.Dispose;
 using com.beltelor.TLPLib.Functional;
 using UnityEngine;
 using Asset = Data.Asset;

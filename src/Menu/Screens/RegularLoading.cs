@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using Analytics.NGUI;
-using Menu.MenuDrawerPopup;
-using Newtonsoft.Json.Utilities;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;

@@ -19,7 +19,7 @@ namespace Scripts.Menu
 		public override void Update()
 		{
 			base.Update();
-			if (Utils.Controls.backPressed)
+			if (global::Utils.Controls.backPressed)
 			{
 				goBack();
 			}

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Functional;
@@ -16,7 +17,7 @@ namespace Utils.Facebook {
     public FBUser(string id, string name) {
       this.id = id;
       this.name = name;
-      this.picture = F.lazy(() => {
+      this.picture = F.lazy<Future<Texture2D>>(() => {
                               var fut = new FutureImpl<Texture2D>();
                               FB.API(
                                 "/" + id + "/picture", HttpMethod.GET,

@@ -1,9 +1,9 @@
 using System;
 using Data;
 using Highscores;
-using Highscores.Screens;
 using Menu;
 using Menu.Screens;
+using InGameScreen = Menu.InGameScreen;
 using UnityEngine;
 using Utils;
 using Object = UnityEngine.Object;

@@ -1,5 +1,4 @@
 using com.beltelor.TLPLib.Functional;
-using TLPGame;
 using UnityEngine;
 
 namespace com.beltelor.TLPGame {

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using com.beltelor.tracker.Components;
 using Configuration;
 using Orbot;
-using TLPGame;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

@@ -1,10 +1,9 @@
 using System;
 using UnityEngine;
-using com.beltelor.LORVARELLib;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Extensions;
 
 namespace com.beltelor.LORVARELGame.AdNetworks {
 	/// <summary>

@@ -1,8 +1,8 @@
 using System;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
 using Chartboost;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 
 namespace com.beltelor.LORVARELGame.AdNetworks {

@@ -1,5 +1,4 @@
 using System;
-using com.beltelor.TLPLib.Components;
 using Configuration;
 using Orbot;
 using UnityEngine;

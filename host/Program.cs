@@ -1,0 +1,60 @@
+// The start: plays the part of Unity loading the Main scene. It sets the screen, creates what the
+// Main scene holds that the game looks up (the main camera and the object carrying MenuBehaviour),
+// runs frames on a fixed step and turns lines from standard input into input.
+using System;
+using System.IO;
+using Menu;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+static class Program {
+  const float step = 0.02f;
+
+  static void Main() {
+    if (Environment.GetEnvironmentVariable("PLAYERPREFS_PATH") == null)
+      Environment.SetEnvironmentVariable("PLAYERPREFS_PATH",
+        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ball-game-playerprefs.json"));
+    if (Environment.GetEnvironmentVariable("GAME_CONFIG_PATH") == null)
+      Environment.SetEnvironmentVariable("GAME_CONFIG_PATH", Path.Combine(AppContext.BaseDirectory, "config.json"));
+
+    Engine.reset();
+    Engine.setScreen(1280, 720);
+    var camera = new GameObject("Main Camera");
+    camera.tag = "MainCamera";
+    camera.AddComponent<Camera>();
+    camera.AddComponent<Skybox>();
+    camera.AddComponent<AudioSource>();
+    camera.AddComponent<AudioListener>();
+    camera.AddComponent<MuteMusic>();
+    new GameObject("Menu").AddComponent<MenuBehaviour>();
+    Engine.step(step);
+    print();
+
+    string line;
+    while (!Engine.quitRequested && (line = Console.ReadLine()) != null) {
+      var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+      if (words.Length == 0) continue;
+      switch (words[0]) {
+        case "key": Engine.pressKey(Enum.Parse<KeyCode>(words[1], true)); Engine.step(step); break;
+        case "click": Engine.click(float.Parse(words[1]), float.Parse(words[2])); Engine.step(step); break;
+        case "wait": Engine.run(float.Parse(words[1]), step); break;
+        case "quit": return;
+        default: Console.WriteLine("? key NAME | click X Y | wait SECONDS | quit"); continue;
+      }
+      print();
+    }
+  }
+
+  static void print() {
+    var screen = MenuBehaviour.menu == null ? "(none)" : MenuBehaviour.menu.screen.GetType().Name;
+    Console.WriteLine("screen: " + screen);
+    foreach (var d in Engine.drawn) {
+      var what = d.text ?? "";
+      if (d.texture != null) what += (what.Length > 0 ? " " : "") + "[" + d.texture + "]";
+      Console.WriteLine(string.Format("  {0} {1} at ({2:0},{3:0} {4:0}x{5:0})",
+        d.kind, what, d.rect.x, d.rect.y, d.rect.width, d.rect.height));
+    }
+    foreach (var entry in Engine.log) if (!entry.StartsWith("Log: ")) Console.WriteLine("  " + entry);
+    Engine.log.Clear();
+  }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Analytics {
+  public interface IQuality {
+    void logHandler(string logString, string stackTrace, LogType type);
+  }
+}

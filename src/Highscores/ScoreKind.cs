@@ -1,0 +1,3 @@
+namespace Highscores {
+	public enum ScoreKind { Score, Time }
+}

@@ -1,0 +1,3 @@
+namespace com.beltelor.TLPGame {
+  public class AnalyticsData {}
+}

@@ -1,0 +1,56 @@
+// Stand-in for Unity's engine (UnityEngine.SocialPlatforms): Game Center as a sign-in service that is not there (never authenticates, reports fail).
+using System;
+
+namespace UnityEngine.SocialPlatforms {
+  public enum TimeScope { Today, Week, AllTime }
+
+  public interface IUserProfile {
+    string userName { get; }
+    string id { get; }
+  }
+
+  public interface ILocalUser : IUserProfile {
+    bool authenticated { get; }
+    void Authenticate(Action<bool> callback);
+  }
+
+  public interface IScore {
+    string leaderboardID { get; set; }
+    long value { get; set; }
+    string userID { get; }
+    int rank { get; }
+    string formattedValue { get; }
+    void ReportScore(Action<bool> callback);
+  }
+
+  public interface IAchievement {
+    string id { get; set; }
+    double percentCompleted { get; set; }
+    bool completed { get; }
+    void ReportProgress(Action<bool> callback);
+  }
+}
+
+namespace UnityEngine.SocialPlatforms.GameCenter {
+  public class GameCenterPlatform {
+    class LocalUser : ILocalUser {
+      public string userName => "";
+      public string id => "";
+      public bool authenticated => false;
+      public void Authenticate(Action<bool> callback) => callback(false);
+    }
+    class Achievement : IAchievement {
+      public string id { get; set; }
+      public double percentCompleted { get; set; }
+      public bool completed => false;
+      public void ReportProgress(Action<bool> callback) => callback(false);
+    }
+
+    readonly ILocalUser user = new LocalUser();
+    public ILocalUser localUser => user;
+    public IAchievement CreateAchievement() => new Achievement();
+    public void ReportScore(long score, string board, Action<bool> callback) => callback(false);
+    public void ReportProgress(string id, double progress, Action<bool> callback) => callback(false);
+    public static void ShowLeaderboardUI(string leaderboardID, TimeScope timeScope) { }
+  }
+}
