@@ -25,7 +25,9 @@ namespace Facebook {
 
     public static string AppId { get { return ""; } }
     public static string UserId { get { return ""; } }
-    public static bool IsLoggedIn { get { return false; } }
+    // Test-only: only a test sets this, to see the screens of a logged-in player. No game or host code sets it.
+    public static bool testLoggedIn;
+    public static bool IsLoggedIn { get { return testLoggedIn; } }
 
     public static void Init(Action onInitComplete) {
       calls.Add("Init");

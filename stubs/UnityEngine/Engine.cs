@@ -26,6 +26,8 @@ namespace UnityEngine.StandIn {
     public static float dpi = 96;
     public static DeviceType deviceType = DeviceType.Desktop;
     public static string deviceModel = "PC";
+    public static string loadedLevelName = "Main";
+    public static bool debugBuild;
 
     public static void setScreen(int width, int height) { screenWidth = width; screenHeight = height; }
     public static void setAxis(string name, float value) { axes[name] = value; }
@@ -43,12 +45,12 @@ namespace UnityEngine.StandIn {
     public static void reset() {
       foreach (var go in world.Where(g => g.transform.parent == null).ToArray()) destroyNow(go);
       world.Clear(); destroyQueue.Clear(); coroutines.Clear(); pendingScenes.Clear();
-      frame = 0; time = realtime = fixedTime = 0; timeScale = 1; deltaTime = unscaledDeltaTime = 0; fixedDeltaTime = 0.02f;
+      frame = 0; time = realtime = fixedTime = 0; timeScale = 1; deltaTime = 0; fixedDeltaTime = 0.02f;
       keysHeld.Clear(); keysDown.Clear(); keysUp.Clear(); touches.Clear(); axes.Clear();
       Array.Clear(mouseDown); Array.Clear(mouseUp);
       clickPoint = null; acceleration = Vector3.zero; mousePosition = Vector3.zero;
       drawn.Clear(); log.Clear(); openedUrls.Clear(); sceneBuilders.Clear(); quitRequested = false;
-      setScreen(1280, 720); deviceType = DeviceType.Desktop;
+      setScreen(1280, 720); deviceType = DeviceType.Desktop; loadedLevelName = "Main"; debugBuild = false;
       PlayerPrefs.drop();
       Resources.cache.Clear();
       GUI.reset();
@@ -56,7 +58,7 @@ namespace UnityEngine.StandIn {
 
     public static void step(float dt = 0.02f) {
       frame++;
-      unscaledDeltaTime = dt; realtime += dt;
+      realtime += dt;
       var frameDelta = dt * timeScale;
       deltaTime = frameDelta; time += frameDelta;
       runStarts();
@@ -105,7 +107,7 @@ namespace UnityEngine.StandIn {
     // ---- engine state read by Time, Input, GUI ----
     internal static int frame;
     internal static double time, realtime, fixedTime;
-    internal static float deltaTime, unscaledDeltaTime, fixedDeltaTime = 0.02f, timeScale = 1;
+    internal static float deltaTime, fixedDeltaTime = 0.02f, timeScale = 1;
     internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
     internal static readonly bool[] mouseDown = new bool[3], mouseUp = new bool[3];
     internal static Vector2? clickPoint;

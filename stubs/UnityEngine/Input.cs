@@ -10,10 +10,7 @@ namespace UnityEngine {
     public static float timeScale { get => Engine.timeScale; set => Engine.timeScale = value; }
     public static float realtimeSinceStartup => (float)Engine.realtime;
     public static float unscaledTime => (float)Engine.realtime;
-    public static float unscaledDeltaTime => Engine.unscaledDeltaTime;
     public static float fixedDeltaTime { get => Engine.fixedDeltaTime; set => Engine.fixedDeltaTime = value; }
-    public static float fixedTime => (float)Engine.fixedTime;
-    public static int frameCount => Engine.frame;
   }
 
   public enum KeyCode {
@@ -98,11 +95,6 @@ namespace UnityEngine {
     public static string deviceModel => Engine.deviceModel;
   }
 
-  public enum RuntimePlatform {
-    OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-    LinuxPlayer = 13, LinuxEditor = 16
-  }
-
   public enum LogType { Error, Assert, Warning, Log, Exception }
 
   public static class Application {
@@ -110,15 +102,14 @@ namespace UnityEngine {
     public static event LogCallback logMessageReceived;
     internal static void logged(string message, string stackTrace, LogType type) => logMessageReceived?.Invoke(message, stackTrace, type);
 
-    public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-    public static string loadedLevelName => "Main";
+    public static string loadedLevelName => Engine.loadedLevelName;
     public static void OpenURL(string url) => Engine.openedUrls.Add(url);
     public static void Quit() { PlayerPrefs.Save(); Engine.quitRequested = true; }
     public static void LoadLevelAdditive(string name) => Engine.pendingScenes.Add(name);
   }
 
   public static class Debug {
-    public static bool isDebugBuild => false;
+    public static bool isDebugBuild => Engine.debugBuild;
     static void record(string kind, LogType type, object message, string stack = "") {
       var text = message == null ? "Null" : message.ToString();
       Engine.log.Add(kind + ": " + text);

@@ -310,7 +310,6 @@ namespace UnityEngine {
     public Vector2 max => new Vector2(xMax, yMax);
     public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
     public bool Contains(Vector3 p) => Contains(new Vector2(p.x, p.y));
-    public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
     public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
     public static bool operator !=(Rect a, Rect b) => !(a == b);
     public override bool Equals(object o) => o is Rect r && this == r;

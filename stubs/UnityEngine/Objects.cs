@@ -33,7 +33,12 @@ namespace UnityEngine {
     // Scenes are never replaced here (no LoadLevel), so every object already survives.
     public static void DontDestroyOnLoad(Object obj) { }
 
-    public static Object[] FindObjectsOfType(Type type) => Engine.findObjects(type).ToArray();
+    public static Object[] FindObjectsOfType(Type type) {
+      var found = Engine.findObjects(type).ToArray();
+      var typed = (Object[])Array.CreateInstance(type, found.Length);
+      Array.Copy(found, typed, found.Length);
+      return typed;
+    }
     public static T[] FindObjectsOfType<T>() where T : Object => Engine.findObjects(typeof(T)).Cast<T>().ToArray();
   }
 
@@ -64,7 +69,6 @@ namespace UnityEngine {
     public override string name { get => goName; set => goName = value; }
     public GameObject gameObject => this;
     public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-    public bool active { get => activeInHierarchy; set => SetActive(value); }
     public bool CompareTag(string t) => tag == t;
 
     public void SetActive(bool value) {
@@ -289,11 +293,6 @@ namespace UnityEngine {
       if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
       else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
     }
-    public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-      var q = Quaternion.AngleAxis(angle, axis);
-      position = point + q * (position - point);
-      rotation = q * rotation;
-    }
     public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
       var d = worldPosition - position;
       if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
@@ -305,8 +304,6 @@ namespace UnityEngine {
     public Transform root => parentT == null ? this : parentT.root;
     public int childCount => children.Count;
     public Transform GetChild(int index) => children[index];
-    public void DetachChildren() { foreach (var c in children.ToArray()) c.parent = null; }
-    public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
     public Transform Find(string path) {
       var t = this;
       foreach (var part in path.Split('/')) {

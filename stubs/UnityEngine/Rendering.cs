@@ -17,7 +17,6 @@ namespace UnityEngine {
     public Rect rect = new Rect(0, 0, 1, 1);
 
     public static Camera main => Engine.findObjects(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
-    public static Camera[] allCameras => Engine.findObjects(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToArray();
 
     public Rect pixelRect {
       get {
@@ -70,7 +69,6 @@ namespace UnityEngine {
       set { sharedMaterial = value; instanced = true; }
     }
     public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
-    public bool isVisible => enabled && gameObject.activeInHierarchy;
     public Bounds bounds {
       get {
         var mf = GetComponent<MeshFilter>();
@@ -104,7 +102,6 @@ namespace UnityEngine {
     public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
     public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
     T get<T>(string key, T fallback) => props.TryGetValue(key, out var v) ? (T)v : fallback;
-    public bool HasProperty(string name) => props.ContainsKey(name);
     public Color GetColor(string name) => get(name, Color.white);
     public void SetColor(string name, Color value) => props[name] = value;
     public Texture GetTexture(string name) => get<Texture>(name, null);
@@ -113,8 +110,6 @@ namespace UnityEngine {
     public void SetTextureOffset(string name, Vector2 value) => props[name + "_ST.offset"] = value;
     public Vector2 GetTextureScale(string name) => get(name + "_ST.scale", Vector2.one);
     public void SetTextureScale(string name, Vector2 value) => props[name + "_ST.scale"] = value;
-    public float GetFloat(string name) => get(name, 0f);
-    public void SetFloat(string name, float value) => props[name] = value;
   }
 
   public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -268,7 +263,6 @@ namespace UnityEngine {
 
   public class AudioClip : Object {
     public float length = 1;
-    public int samples, channels = 1, frequency = 44100;
   }
 
   public class AudioSource : Behaviour {

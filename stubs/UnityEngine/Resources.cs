@@ -7,7 +7,8 @@
 //                     { "type": "ballMeta", "fields": { "actualBall": "@Ball", "speed": 3.5, "names": ["a","b"] } } ],
 //     "children": [ { "name": "Ball", ... same shape ... } ] }
 // "type": a component class by simple or full name (game assemblies searched first); "Transform" names the object's own
-// transform. "fields": fields (public or private, declared on the type or its bases) or settable properties.
+// transform; a type listed again gets a further component, except that one already added by a RequireComponent is
+// reused. "fields": fields (public or private, declared on the type or its bases) or settable properties.
 // Values: numbers, strings, bools, enums (name or number), arrays/lists, [x,y] Vector2, [x,y,z] Vector3,
 // [x,y,z] (euler) Quaternion, [r,g,b] or [r,g,b,a] Color, [x,y,w,h] Rect, objects for [Serializable] classes.
 // "@Name" refers to the object of that name inside the same prefab: a GameObject field gets the object, a Transform
@@ -57,7 +58,7 @@ namespace UnityEngine {
       else if (type == typeof(Material)) o = new Material(Shader.Find("Diffuse"));
       else if (typeof(Component).IsAssignableFrom(type)) return null;
       else o = (Object)Activator.CreateInstance(type, true);
-      o.name = path.Substring(path.LastIndexOf('/') + 1);
+      o.name = path;
       return o;
     }
 

@@ -5,15 +5,13 @@ using com.beltelor.LORVARELGame.AdNetworks;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Functional;
 using UnityEngine;
-using Coroutine = com.beltelor.TLPLib.Concurrent.Coroutine;
 
 namespace com.beltelor.TLPGame {
   public class TLPAds {
     readonly LORVARELConfig config;
     readonly Option<BannerFns> banners;
     readonly List<InterstitialFns> interstitials;
-    readonly GameObject go = new GameObject("TLPAds");
-    Coroutine midgame;
+    GameObject midgame;
 
     public TLPAds(LORVARELConfig config) {
       this.config = config;
@@ -48,15 +46,15 @@ namespace com.beltelor.TLPGame {
 
     public void startMidgameInterstitials() {
       stopMidgameInterstitials();
-      midgame = ASync.EveryXSeconds(config.midgameInterstitialInterval, go, () => {
+      midgame = new GameObject("Midgame interstitials");
+      ASync.EveryXSeconds(config.midgameInterstitialInterval, midgame, () => {
         showInterstitial();
         return true;
       });
     }
 
     public void stopMidgameInterstitials() {
-      if (midgame != null) midgame.stop();
-      midgame = null;
+      if (midgame) Object.Destroy(midgame);
     }
   }
 }
