@@ -34,27 +34,30 @@ static class Program {
     while (!Engine.quitRequested && (line = Console.ReadLine()) != null) {
       var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
       if (words.Length == 0) continue;
+      if (words[0] == "quit") break;
       switch (words[0]) {
         case "key": Engine.pressKey(Enum.Parse<KeyCode>(words[1], true)); Engine.step(step); break;
         case "click": Engine.click(float.Parse(words[1]), float.Parse(words[2])); Engine.step(step); break;
         case "wait": Engine.run(float.Parse(words[1]), step); break;
-        case "quit": return;
         default: Console.WriteLine("? key NAME | click X Y | wait SECONDS | quit"); continue;
       }
+      // A screen changed from OnGUI draws from the next frame on.
+      if (words[0] != "wait") Engine.step(step);
       print();
     }
+    Engine.quit();
   }
 
   static void print() {
     var screen = MenuBehaviour.menu == null ? "(none)" : MenuBehaviour.menu.screen.GetType().Name;
     Console.WriteLine("screen: " + screen);
     foreach (var d in Engine.drawn) {
-      var what = d.text ?? "";
+      var what = (d.text ?? "").Replace("\n", "\\n");
       if (d.texture != null) what += (what.Length > 0 ? " " : "") + "[" + d.texture + "]";
       Console.WriteLine(string.Format("  {0} {1} at ({2:0},{3:0} {4:0}x{5:0})",
         d.kind, what, d.rect.x, d.rect.y, d.rect.width, d.rect.height));
     }
-    foreach (var entry in Engine.log) if (!entry.StartsWith("Log: ")) Console.WriteLine("  " + entry);
+    foreach (var entry in Engine.log) if (!entry.StartsWith("Log: ")) Console.WriteLine("  " + entry.Replace("\n", "\\n"));
     Engine.log.Clear();
   }
 }

@@ -22,7 +22,7 @@ public class hittable : MonoBehaviour
             Destroy(col.gameObject);
             // ps now points to the copy, so the later Destroy removes the copy, not the prefab.
             ps = Instantiate(ps, transform.position, Quaternion.identity) as GameObject;
-            psDelay = 3;
+            Destroy(ps, 3);
         }
     }
     // Update is called once per frame

@@ -61,7 +61,7 @@ public class skinDetails : MonoBehaviour {
         if (!selectorButtonsShown || Utils.Device.gamepad) return;
         float width = Screen.width * 0.1f, height = Screen.height * 0.09f;
         for (var r = 1; r <= Robots.count; r++) {
-            if (GUI.Button(new Rect(Screen.width * 0.2f + (r - 1) * width * 1.3f, Screen.height * 0.85f, width * 1.2f, height), Robots.name(r)))
+            if (GUI.Button(new Rect(Screen.width * 0.3f + (r - 1) * width * 1.3f, Screen.height * 0.85f, width * 1.2f, height), Robots.name(r)))
                 spinnedRobot = r;
         }
         if (robotLocked) return;

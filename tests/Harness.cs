@@ -23,13 +23,25 @@ public static class Harness {
     setStatic(typeof(MenuBehaviour), "menu", null);
     setStatic(typeof(GeneralInfo), "prepared", false);
     GeneralInfo.StartedFromLevel = false;
+    GeneralInfo.selectedWorld = 0;
+    processStatics();
   }
 
-  /// <summary>A restart of the game on the same progress.</summary>
+  /// <summary>What a new process starts without: the highscores service, the run's counters and checkpoints.</summary>
+  static void processStatics() {
+    setStatic(typeof(Highscores.Highscores), "_instance", null);
+    Utils.LevelState.refreshInfo(null);
+    Array.Clear((Array)typeof(Checkpoint).GetField("snapshots", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
+    setStatic(typeof(Checkpoint), "snapshotInProgress", false);
+  }
+
+  /// <summary>A restart of the game on the same progress: the running game quits (saving PlayerPrefs) first.</summary>
   public static void restart() {
+    Engine.quit();
     Engine.reset();
     setStatic(typeof(MenuBehaviour), "menu", null);
     setStatic(typeof(GeneralInfo), "prepared", false);
+    processStatics();
   }
 
   /// <summary>What the Main scene holds: the main camera and the menu object, then one frame.</summary>

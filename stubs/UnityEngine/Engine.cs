@@ -104,6 +104,12 @@ namespace UnityEngine.StandIn {
       while (realtime < end - 1e-6) step(dt);
     }
 
+    // The application ends: OnApplicationQuit, then PlayerPrefs written to disk, as Unity does on exit.
+    public static void quit() {
+      callAll("OnApplicationQuit");
+      PlayerPrefs.Save();
+    }
+
     // ---- engine state read by Time, Input, GUI ----
     internal static int frame;
     internal static double time, realtime, fixedTime;

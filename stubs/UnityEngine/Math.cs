@@ -111,7 +111,7 @@ namespace UnityEngine {
       var n = Dot(q, q);
       return n < 1e-12f ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
     }
-    Quaternion normalizedQ() {
+    internal Quaternion normalizedQ() {
       var m = (float)Math.Sqrt(Dot(this, this));
       return m < 1e-12f ? identity : new Quaternion(x / m, y / m, z / m, w / m);
     }
@@ -140,10 +140,13 @@ namespace UnityEngine {
           ey = (float)Math.Atan2(2f * (q.w * q.y + q.x * q.z), 1f - 2f * (q.x * q.x + q.y * q.y)) * Mathf.Rad2Deg;
           ez = (float)Math.Atan2(2f * (q.w * q.z + q.x * q.y), 1f - 2f * (q.x * q.x + q.z * q.z)) * Mathf.Rad2Deg;
         }
-        return new Vector3(Mathf.Repeat(ex, 360), Mathf.Repeat(ey, 360), Mathf.Repeat(ez, 360));
+        return new Vector3(positive(ex), positive(ey), positive(ez));
       }
       set { this = Euler(value); }
     }
+
+    // As Unity: angles in 0..360, except that one within 0.0001 rad below zero stays negative rather than reading 360.
+    static float positive(float a) => a < -0.0001f * Mathf.Rad2Deg ? a + 360 : a;
 
     public static Quaternion LookRotation(Vector3 forward, Vector3 up) {
       var f = forward.normalized;

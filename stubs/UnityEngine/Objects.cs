@@ -233,7 +233,9 @@ namespace UnityEngine {
     [NonSerialized] internal Transform parentT;
     [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
     public Vector3 localPosition = Vector3.zero;
-    public Quaternion localRotation = Quaternion.identity;
+    // Like Unity, a rotation set is normalized, and an all-zero one becomes identity.
+    Quaternion localRot = Quaternion.identity;
+    public Quaternion localRotation { get => localRot; set => localRot = value.normalizedQ(); }
     public Vector3 localScale = Vector3.one;
 
     public Transform parent { get => parentT; set => SetParent(value, true); }
@@ -258,7 +260,7 @@ namespace UnityEngine {
     }
     public Quaternion rotation {
       get => parentT == null ? localRotation : parentT.rotation * localRotation;
-      set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
+      set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value.normalizedQ();
     }
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }

@@ -110,7 +110,7 @@ namespace Menu.Screens {
     private void createLevels() {
       // When level 15 is unlocked, no locked level is left to mark for unlocking, so locked
       // drawing starts as already done.
-      if (!levelsUnlocked[15])
+      if (levelsUnlocked[15])
         lockedPainted = true;
       var rect = new Rect(0, MenuAssets.Instance.lvlFH * 1.9f, MenuAssets.Instance.lvlFW, MenuAssets.Instance.lvlFH);
       var shapeX = Screen.width / 2 - MenuAssets.Instance.spacing - 2.75f * MenuAssets.Instance.lvlFW;

@@ -7,8 +7,8 @@ using Asset = Data.Asset;
 
 namespace Menu.Screens {
     /// <summary>
-    /// Shared base for the robot shop screens: draws the common back-and-coins GUI, spins the robot
-    /// platform and randomly plays the robot's idle animations.
+    /// Shared base for the robot shop screens: draws the common back-and-coins GUI and the
+    /// Orbots/Upgrades tabs, spins the robot platform and randomly plays the robot's idle animations.
     /// </summary>
     internal abstract class Orbots : ScreenWithParent {
         private const int BALL = 0;
@@ -69,6 +69,7 @@ namespace Menu.Screens {
         public override void OnGUI() {
             base.OnGUI();
             commonGui.OnGUI();
+            drawTabs();
         }
 
         protected void hideBallPickerButtons() {

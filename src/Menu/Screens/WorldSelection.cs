@@ -54,7 +54,7 @@ namespace Menu.Screens {
             unlockTextRect = new Rect(worldRect.x, worldRect.y + assets.worldHeight * 0.6f, worldRect.width, assets.worldHeight * 0.35f);
 
             var starSize = Screen.height * 0.05f;
-            star = new TextureDetails(new Rect(worldRect.center.x - starSize * 2, worldRect.yMax, starSize, starSize), Resources.Load("star") as Texture);
+            star = new TextureDetails(new Rect(worldRect.center.x - starSize * 2, worldRect.yMax, starSize, starSize), Resources.Load<Texture>("star"));
             starsRect = new Rect(worldRect.center.x - starSize * 0.8f, worldRect.yMax, starSize * 4, starSize);
         }
 
