@@ -11,7 +11,7 @@ public class EffectTests {
   static void near(float expected, float actual, float tolerance = 0.05f) => Assert.InRange(actual, expected - tolerance, expected + tolerance);
 
   [Fact]
-  public void spinners_rotate_by_their_speeds_and_delays() {
+  public void spinnersRotateByTheirSpeedsAndDelays() {
     Harness.fresh();
     var r = add<Rotate>(); r.xRotation = 90;
     var late = add<Rotate>(); late.yRotation = 90; late.yDelayMs = 500;
@@ -32,7 +32,7 @@ public class EffectTests {
   }
 
   [Fact]
-  public void scalers_grow_shrink_and_remove_their_objects() {
+  public void scalersGrowShrinkAndRemoveTheirObjects() {
     Harness.fresh();
     var remove = add<RemoveAfter>(); remove.delay = 1.5f;
     var jitter = add<ScaleAround>(); jitter.transform.localScale = new Vector3(2, 3, 4);
@@ -55,7 +55,7 @@ public class EffectTests {
   }
 
   [Fact]
-  public void followers_track_the_camera_and_their_targets() {
+  public void followersTrackTheCameraAndTheirTargets() {
     Harness.fresh();
     add<Camera>().tag = "MainCamera";
     Camera.main.transform.position = new Vector3(10, 5, 0);
@@ -77,7 +77,7 @@ public class EffectTests {
   }
 
   [Fact]
-  public void lightning_cycles_uv_frames_on_its_last_quad() {
+  public void lightningCyclesUvFramesOnItsLastQuad() {
     Harness.fresh();
     var go = new GameObject("lightning");
     var mf = go.AddComponent<MeshFilter>();
@@ -97,7 +97,7 @@ public class EffectTests {
   }
 
   [Fact]
-  public void menu_robot_rolls_turns_runs_back_and_rolls_again_only_when_shown() {
+  public void menuRobotRollsTurnsRunsBackAndRollsAgainOnlyWhenShown() {
     Harness.fresh();
     GeneralInfo.activeRobot = 2;
     MenuAnimations make(int nr) {
@@ -133,7 +133,7 @@ public class EffectTests {
   }
 
   [Fact]
-  public void skin_follows_the_active_robot_and_its_skin() {
+  public void skinFollowsTheActiveRobotAndItsSkin() {
     Harness.fresh();
     GeneralInfo.prepare();
     GeneralInfo.setActiveBall(2, 4);
@@ -155,7 +155,7 @@ public class EffectTests {
   }
 
   [Fact]
-  public void card_splits_into_triangles_and_goes() {
+  public void cardSplitsIntoTrianglesAndGoes() {
     Harness.fresh();
     var card = new GameObject("card");
     card.AddComponent<Animator>();
@@ -188,7 +188,7 @@ public class EffectTests {
   }
 
   [Fact]
-  public void world_texture_clipping_memory_samsung_and_music_start() {
+  public void worldTextureClippingMemorySamsungAndMusicStart() {
     Harness.fresh();
     Texture t1 = new Texture2D(1, 1), t2 = new Texture2D(1, 1), fallback = new Texture2D(1, 1);
     var sw = add<MeshRenderer>().gameObject.AddComponent<SwitchTextureByWorld>();
@@ -231,7 +231,7 @@ public class EffectTests {
   }
 
   [Fact]
-  public void crash_drops_seven_parts_unless_told_not_to() {
+  public void crashDropsSevenPartsUnlessToldNotTo() {
     Harness.fresh();
     var crash = new GameObject("crash");
     crash.transform.position = new Vector3(4, 5, 6);

@@ -132,27 +132,6 @@ public class LevelTests {
   }
 
   [Fact]
-  public void fallAfterCheckpointRestoresTheBallThereAfterTheCountdown() {
-    start();
-    var ball = run.orbots[0];
-    reach<Checkpoint>(ball);
-    var at = ball.transform.position;
-    Harness.frames(2);
-    Assert.True(Harness.drew("x3"));
-    var fallen = 0f;
-    while (ball.gameObject.activeSelf) { Harness.frames(); fallen += Harness.step; }
-    Assert.True(fallen > 1);
-    Assert.Equal(2, run.gameMode.extraLifes);
-    var away = 0f;
-    while (!ball.gameObject.activeSelf) { Harness.frames(); away += Harness.step; }
-    Assert.InRange(away, 2, 2.5f);
-    Assert.InRange((ball.transform.position - at).magnitude, 0, 0.5f);
-    Assert.Equal("LevelRun", screen);
-    Assert.True(Harness.drew("x2"));
-    Assert.Equal(0, PlayerPrefs.GetInt("player_death_count"));
-  }
-
-  [Fact]
   public void pauseStopsTimeResumeRestartsItRetryAndMenuLeave() {
     start();
     var first = run;

@@ -23,7 +23,7 @@ public class PickupTests {
   }
 
   [Fact]
-  public void black_coin_counts_a_key_drops_its_object_and_disappears() {
+  public void blackCoinCountsAKeyDropsItsObjectAndDisappears() {
     Harness.fresh();
     new GameObject("cam") { tag = "MainCamera" }.AddComponent<Camera>();
     var drop = new GameObject("drop");
@@ -58,7 +58,7 @@ public class PickupTests {
   }
 
   [Fact]
-  public void magnet_pulse_and_hittable_react_to_their_tags() {
+  public void magnetPulseAndHittableReactToTheirTags() {
     Harness.fresh();
     var veik = ball();
     var drag = trigger<DragCoins>();
@@ -98,7 +98,7 @@ public class PickupTests {
   }
 
   [Fact]
-  public void rotate_on_trigger_turns_each_delay_group_on_its_own() {
+  public void rotateOnTriggerTurnsEachDelayGroupOnItsOwn() {
     Harness.fresh();
     var targets = new[] { 0f, 0f, 1f }.Select((d, i) => new OnTriggerMonoBehaviour.Target(new GameObject("t" + i), d, false)).ToArray();
     targets[1].loop = true;
@@ -141,7 +141,7 @@ public class PickupTests {
   static T trigger<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
 
   [Fact]
-  public void tutorial_trigger_shows_once_and_end_trigger_wins() {
+  public void tutorialTriggerShowsOnceAndEndTriggerWins() {
     var orbot = level();
     var tut = trigger<ShowTutorialOnCollide>();
     tut.tutorNumber = 2;
@@ -169,7 +169,7 @@ public class PickupTests {
   }
 
   [Fact]
-  public void fall_trigger_drops_the_ball_and_the_run_is_lost() {
+  public void fallTriggerDropsTheBallAndTheRunIsLost() {
     var orbot = level();
     var fall = trigger<FallOnColide>();
     fall.SendMessage("OnTriggerEnter", ball());
@@ -184,7 +184,7 @@ public class PickupTests {
   }
 
   [Fact]
-  public void lift_boosts_and_holds_the_ball_then_waits_before_firing_again() {
+  public void liftBoostsAndHoldsTheBallThenWaitsBeforeFiringAgain() {
     var orbot = level();
     var body = orbot.rigidbody;
     var wind = orbot.camera.GetComponentInChildren<ParticleSystem>();
@@ -225,7 +225,7 @@ public class PickupTests {
   }
 
   [Fact]
-  public void run_zone_turns_the_ball_into_a_robot_and_back() {
+  public void runZoneTurnsTheBallIntoARobotAndBack() {
     var orbot = level();
     var robot = orbot._ballMeta.actualBall.animation;
     var zone = trigger<RunZone>();
