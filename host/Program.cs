@@ -36,7 +36,7 @@ static class Program {
       if (words.Length == 0) continue;
       if (words[0] == "quit") break;
       switch (words[0]) {
-        case "key": Engine.pressKey(Enum.Parse<KeyCode>(words[1], true)); Engine.step(step); break;
+        case "key" when words.Length > 1 && Enum.TryParse(words[1], true, out KeyCode key): Engine.pressKey(key); Engine.step(step); break;
         case "click": Engine.click(float.Parse(words[1]), float.Parse(words[2])); Engine.step(step); break;
         case "wait": Engine.run(float.Parse(words[1]), step); break;
         default: Console.WriteLine("? key NAME | click X Y | wait SECONDS | quit"); continue;

@@ -254,7 +254,7 @@ public class Endless : MonoBehaviour
 
   void createPlatform()
   {
-    // Heading (0,1) gives 0°, (1,0) gives 90°, (0,-1) gives 180°, (-1,0) gives -90°.
+    // Heading (0,1) gives 0°, (1,0) gives -90°, (0,-1) gives 180°, (-1,0) gives 90°.
     float rot = (direction.y - 1) * (direction.x != 0 ? direction.x : 1) * -90;
     var goN = createGoN(new Vector3(currentX, currentY, currentZ), rot);
     handleInsideObjects(goN);

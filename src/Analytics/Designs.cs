@@ -27,7 +27,6 @@ namespace Analytics {
     public void creditsLORVARELLinkClicked() { each(d => d.creditsLORVARELLinkClicked()); }
     public void creditsFacebookLinkClicked() { each(d => d.creditsFacebookLinkClicked()); }
     public void creditsTwitterLinkClicked() { each(d => d.creditsTwitterLinkClicked()); }
-    public void creditsGooglePlusLinkClicked() { each(d => d.creditsGooglePlusLinkClicked()); }
     public void freeZetiumTwitterLinkClicked() { each(d => d.freeZetiumTwitterLinkClicked()); }
     public void freeZetiumGooglePlusLinkClicked() { each(d => d.freeZetiumGooglePlusLinkClicked()); }
     public void freeZetiumFacebookLinkClicked() { each(d => d.freeZetiumFacebookLinkClicked()); }
@@ -35,17 +34,11 @@ namespace Analytics {
     public void unlockLevelSuccess(int world, int level) { each(d => d.unlockLevelSuccess(world, level)); }
     public void unlockLevelCancel(int world, int level) { each(d => d.unlockLevelCancel(world, level)); }
     public void unlockLevelBuyZetiumPopup(int world, int level) { each(d => d.unlockLevelBuyZetiumPopup(world, level)); }
-    public void unlockRobotClicked(int robot) { each(d => d.unlockRobotClicked(robot)); }
     public void unlockRobotSuccess(int robot) { each(d => d.unlockRobotSuccess(robot)); }
     public void unlockRobotBuyZetiumPopup(int robot, int neededZetium) { each(d => d.unlockRobotBuyZetiumPopup(robot, neededZetium)); }
-    public void unlockSkinClicked(int robot, int skin) { each(d => d.unlockSkinClicked(robot, skin)); }
     public void unlockSkinSuccess(int robot, int skin) { each(d => d.unlockSkinSuccess(robot, skin)); }
     public void unlockSkinBuyCoinsPopup(int robot, int skin, int neededCoins) { each(d => d.unlockSkinBuyCoinsPopup(robot, skin, neededCoins)); }
     public void robotUsed(int robot, int skin) { each(d => d.robotUsed(robot, skin)); }
-    public void notEnoughZetiumBuyClicked(int neededZetium) { each(d => d.notEnoughZetiumBuyClicked(neededZetium)); }
-    public void notEnoughZetiumCancelClicked(int neededZetium) { each(d => d.notEnoughZetiumCancelClicked(neededZetium)); }
-    public void notEnoughCoinsBuyClicked(int neededCoins) { each(d => d.notEnoughCoinsBuyClicked(neededCoins)); }
-    public void notEnoughCoinsCancelClicked(int neededCoins) { each(d => d.notEnoughCoinsCancelClicked(neededCoins)); }
     public void levelOpenedFirstTime(GameMode gm) { each(d => d.levelOpenedFirstTime(gm)); }
     public void levelStarted(GameMode gm, Utils.Controls.Kind controls, int robot, int skin) { each(d => d.levelStarted(gm, controls, robot, skin)); }
     public void levelDied(Level levelData, Vector3 position, bool fell) { each(d => d.levelDied(levelData, position, fell)); }
@@ -53,6 +46,5 @@ namespace Analytics {
     public void levelStarUnlocked(Level levelData, int stars) { each(d => d.levelStarUnlocked(levelData, stars)); }
     public void levelRetryClicked(Level levelData) { each(d => d.levelRetryClicked(levelData)); }
     public void levelNextClicked(Level levelData) { each(d => d.levelNextClicked(levelData)); }
-    public void levelUsedAbility(Level data, int robot, float strength, Vector3 position) { each(d => d.levelUsedAbility(data, robot, strength, position)); }
   }
 }

@@ -17,7 +17,6 @@ namespace Analytics {
     void creditsLORVARELLinkClicked();
     void creditsFacebookLinkClicked();
     void creditsTwitterLinkClicked();
-    void creditsGooglePlusLinkClicked();
     void freeZetiumTwitterLinkClicked();
     void freeZetiumGooglePlusLinkClicked();
     void freeZetiumFacebookLinkClicked();
@@ -25,17 +24,11 @@ namespace Analytics {
     void unlockLevelSuccess(int world, int level);
     void unlockLevelCancel(int world, int level);
     void unlockLevelBuyZetiumPopup(int world, int level);
-    void unlockRobotClicked(int robot);
     void unlockRobotSuccess(int robot);
     void unlockRobotBuyZetiumPopup(int robot, int neededZetium);
-    void unlockSkinClicked(int robot, int skin);
     void unlockSkinSuccess(int robot, int skin);
     void unlockSkinBuyCoinsPopup(int robot, int skin, int neededCoins);
     void robotUsed(int robot, int skin);
-    void notEnoughZetiumBuyClicked(int neededZetium);
-    void notEnoughZetiumCancelClicked(int neededZetium);
-    void notEnoughCoinsBuyClicked(int neededCoins);
-    void notEnoughCoinsCancelClicked(int neededCoins);
     void levelOpenedFirstTime(GameMode gm);
     void levelStarted(GameMode gm, Utils.Controls.Kind controls, int robot, int skin);
     void levelDied(Level levelData, Vector3 position, bool fell);
@@ -43,6 +36,5 @@ namespace Analytics {
     void levelStarUnlocked(Level levelData, int stars);
     void levelRetryClicked(Level levelData);
     void levelNextClicked(Level levelData);
-    void levelUsedAbility(Level data, int robot, float strength, Vector3 position);
   }
 }

@@ -17,7 +17,7 @@ public class FBResult {
 namespace Facebook {
   public delegate void FacebookDelegate(FBResult result);
 
-  public enum HttpMethod { GET, POST, DELETE }
+  public enum HttpMethod { GET }
 
   public static class FB {
     const string NOT_AVAILABLE = "Facebook is not available";

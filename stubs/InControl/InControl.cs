@@ -31,13 +31,10 @@ namespace InControl {
   }
 
   public class InputDevice {
-    public static readonly InputDevice Null = new InputDevice("NullInputDevice");
-
-    public readonly string Name;
+    public static readonly InputDevice Null = new InputDevice();
     readonly InputControl[] controls = new InputControl[Enum.GetValues(typeof(InputControlType)).Length];
 
-    public InputDevice(string name) {
-      Name = name;
+    public InputDevice() {
       for (var i = 0; i < controls.Length; i++) controls[i] = new InputControl();
     }
 
@@ -163,7 +160,7 @@ namespace InControl {
     public readonly UnityInputDeviceProfile Profile;
     readonly int joystick;
 
-    public UnityInputDevice(UnityInputDeviceProfile profile, int joystick) : base(profile.Name) {
+    public UnityInputDevice(UnityInputDeviceProfile profile, int joystick) {
       Profile = profile;
       this.joystick = joystick;
     }

@@ -71,14 +71,14 @@ namespace com.beltelor.TLPLib.Extensions {
   }
 
   public static class TransformExts {
-    public static void setPosition(this Transform t, Option<float> x = default, Option<float> y = default, Option<float> z = default) {
+    public static void setPosition(this Transform t, Option<float> y) {
       var p = t.position;
-      t.position = new Vector3(x.getOrElse(p.x), y.getOrElse(p.y), z.getOrElse(p.z));
+      t.position = new Vector3(p.x, y.getOrElse(p.y), p.z);
     }
 
-    public static void setScale(this Transform t, Option<float> x = default, Option<float> y = default, Option<float> z = default) {
+    public static void setScale(this Transform t, Option<float> x, Option<float> y) {
       var s = t.localScale;
-      t.localScale = new Vector3(x.getOrElse(s.x), y.getOrElse(s.y), z.getOrElse(s.z));
+      t.localScale = new Vector3(x.getOrElse(s.x), y.getOrElse(s.y), s.z);
     }
   }
 
@@ -92,8 +92,8 @@ namespace com.beltelor.TLPLib.Extensions {
   }
 
   public static class ColorExts {
-    public static Color with(this Color c, float? r = null, float? g = null, float? b = null, float? a = null) {
-      return new Color(r ?? c.r, g ?? c.g, b ?? c.b, a ?? c.a);
+    public static Color with(this Color c, float a) {
+      return new Color(c.r, c.g, c.b, a);
     }
 
     public static Color withAlpha(this Color c, float alpha) { return c.with(a: alpha); }

@@ -53,9 +53,7 @@ namespace com.beltelor.TLPLib.Functional {
 
   public struct Tpl<P1, P2> {
     public readonly P1 _1;
-    public readonly P2 _2;
-    public Tpl(P1 p1, P2 p2) { _1 = p1; _2 = p2; }
-    public override string ToString() { return "(" + _1 + ", " + _2 + ")"; }
+    public Tpl(P1 p1, P2 p2) { _1 = p1; }
   }
 
   public static class F {

@@ -34,7 +34,7 @@ namespace UnityEngine.StandIn {
     public static void pressKey(KeyCode key) { keysDown.Add(key); }
     public static void holdKey(KeyCode key, bool held) {
       if (held && keysHeld.Add(key)) keysDown.Add(key);
-      if (!held && keysHeld.Remove(key)) keysUp.Add(key);
+      if (!held) keysHeld.Remove(key);
     }
     public static void click(float x, float y) {
       mousePosition = new Vector3(x, screenHeight - y, 0);
@@ -46,8 +46,8 @@ namespace UnityEngine.StandIn {
       foreach (var go in world.Where(g => g.transform.parent == null).ToArray()) destroyNow(go);
       world.Clear(); destroyQueue.Clear(); coroutines.Clear(); pendingScenes.Clear();
       frame = 0; time = realtime = fixedTime = 0; timeScale = 1; deltaTime = 0; fixedDeltaTime = 0.02f;
-      keysHeld.Clear(); keysDown.Clear(); keysUp.Clear(); touches.Clear(); axes.Clear();
-      Array.Clear(mouseDown); Array.Clear(mouseUp);
+      keysHeld.Clear(); keysDown.Clear(); touches.Clear(); axes.Clear();
+      Array.Clear(mouseDown);
       clickPoint = null; acceleration = Vector3.zero; mousePosition = Vector3.zero;
       drawn.Clear(); log.Clear(); openedUrls.Clear(); sceneBuilders.Clear(); quitRequested = false;
       setScreen(1280, 720); deviceType = DeviceType.Desktop; loadedLevelName = "Main"; debugBuild = false;
@@ -92,10 +92,8 @@ namespace UnityEngine.StandIn {
             "To add a level to the build settings use the menu File->Build Settings...", scene));
         }
       }
-      keysUp.Clear();
-      foreach (var k in keysDown) if (!keysHeld.Contains(k)) keysUp.Add(k);
       keysDown.Clear();
-      for (var b = 0; b < 3; b++) { mouseUp[b] = mouseDown[b]; mouseDown[b] = false; }
+      Array.Clear(mouseDown);
       clickPoint = null;
     }
 
@@ -114,8 +112,8 @@ namespace UnityEngine.StandIn {
     internal static int frame;
     internal static double time, realtime, fixedTime;
     internal static float deltaTime, fixedDeltaTime = 0.02f, timeScale = 1;
-    internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
-    internal static readonly bool[] mouseDown = new bool[3], mouseUp = new bool[3];
+    internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
+    internal static readonly bool[] mouseDown = new bool[3];
     internal static Vector2? clickPoint;
     internal static readonly List<string> pendingScenes = new List<string>();
 
@@ -300,7 +298,7 @@ namespace UnityEngine.StandIn {
     }
 
     static GameObject copyTree(GameObject s, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs) {
-      var d = new GameObject(s.name) { tag = s.tag, layer = s.layer, hideFlags = s.hideFlags };
+      var d = new GameObject(s.name) { tag = s.tag, layer = s.layer };
       if (!s.activeSelf) d.SetActive(false);
       map[s] = d; map[s.transform] = d.transform;
       var t = d.transform;

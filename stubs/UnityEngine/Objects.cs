@@ -11,16 +11,14 @@ namespace UnityEngine {
     [NonSerialized] string assetName = "";
 
     public virtual string name { get => assetName; set => assetName = value; }
-    public HideFlags hideFlags;
     internal virtual Object shallowCopy() => (Object)MemberwiseClone();
-    public int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 
     static bool isNull(Object o) => o is null || o.destroyed;
     public static bool operator ==(Object a, Object b) => isNull(a) || isNull(b) ? isNull(a) && isNull(b) : ReferenceEquals(a, b);
     public static bool operator !=(Object a, Object b) => !(a == b);
     public static implicit operator bool(Object o) => !isNull(o);
     public override bool Equals(object o) => o is Object ob ? this == ob : o == null && destroyed;
-    public override int GetHashCode() => GetInstanceID();
+    public override int GetHashCode() => base.GetHashCode();
     public override string ToString() => name + " (" + GetType().FullName + ")";
 
     public static Object Instantiate(Object original) => Engine.instantiate(original, null, null);
@@ -42,9 +40,7 @@ namespace UnityEngine {
     public static T[] FindObjectsOfType<T>() where T : Object => Engine.findObjects(typeof(T)).Cast<T>().ToArray();
   }
 
-  public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
-  public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-  public enum Space { World, Self }
+  public enum Space { Self = 1 }
 
   public sealed class GameObject : Object {
     [NonSerialized] internal readonly List<Component> components = new List<Component>();
@@ -78,7 +74,7 @@ namespace UnityEngine {
 
     public Component AddComponent(Type type) {
       foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-        foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+        foreach (var req in new[] { r.m_Type0, r.m_Type1 })
           if (req != null && GetComponent(req) == null) AddComponent(req);
       var c = (Component)Activator.CreateInstance(type, true);
       c.gameObject = this;
@@ -91,7 +87,6 @@ namespace UnityEngine {
 
     public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c));
     public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-    public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type || c.GetType().FullName == type);
     public Component[] GetComponents(Type type) => components.Where(type.IsInstanceOfType).ToArray();
     public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
@@ -104,25 +99,15 @@ namespace UnityEngine {
       subtree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components).Where(type.IsInstanceOfType);
     public Component GetComponentInChildren(Type type) => inChildren(type, false).FirstOrDefault();
     public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T));
-    public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => inChildren(type, includeInactive).ToArray();
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => inChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-    public T GetComponentInParent<T>() {
-      for (var t = transform; t != null; t = t.parent) {
-        var c = t.gameObject.GetComponent(typeof(T));
-        if (c != null && t.gameObject.activeInHierarchy) return (T)(object)c;
-      }
-      return default;
-    }
 
-    public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
+    public void SendMessage(string methodName, object value = null) {
       if (!activeInHierarchy) return;
       var received = false;
       foreach (var c in components.ToArray())
         if (c is MonoBehaviour mb && !mb.destroyed) received |= Engine.message(mb, methodName, value);
-      if (!received && options == SendMessageOptions.RequireReceiver)
-        Debug.LogError(string.Format("SendMessage {0} has no receiver!", methodName));
+      if (!received) Debug.LogError(string.Format("SendMessage {0} has no receiver!", methodName));
     }
-    public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
     public Renderer renderer => GetComponent<Renderer>();
     public Rigidbody rigidbody => GetComponent<Rigidbody>();
@@ -131,7 +116,6 @@ namespace UnityEngine {
     public AudioSource audio => GetComponent<AudioSource>();
     public Camera camera => GetComponent<Camera>();
     public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-    public Light light => GetComponent<Light>();
 
     public static GameObject Find(string name) {
       if (name.Contains("/")) {
@@ -156,19 +140,10 @@ namespace UnityEngine {
     public string tag { get => go.tag; set => go.tag = value; }
     public bool CompareTag(string t) => go.tag == t;
 
-    public Component GetComponent(Type type) => go.GetComponent(type);
     public T GetComponent<T>() => go.GetComponent<T>();
-    public Component GetComponent(string type) => go.GetComponent(type);
-    public Component[] GetComponents(Type type) => go.GetComponents(type);
-    public T[] GetComponents<T>() => go.GetComponents<T>();
-    public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
     public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-    public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-    public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-    public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-      go.SendMessage(methodName, value, options);
-    public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, null, options);
+    public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
 
     public Renderer renderer => go.renderer;
     public Rigidbody rigidbody => go.rigidbody;
@@ -177,7 +152,6 @@ namespace UnityEngine {
     public AudioSource audio => go.audio;
     public Camera camera => go.camera;
     public ParticleSystem particleSystem => go.particleSystem;
-    public Light light => go.light;
   }
 
   public class Behaviour : Component {
@@ -191,7 +165,6 @@ namespace UnityEngine {
           Engine.call(mb, value ? "OnEnable" : "OnDisable");
       }
     }
-    public bool isActiveAndEnabled => enabledSelf && go.activeInHierarchy;
   }
 
   public class MonoBehaviour : Behaviour {
@@ -199,14 +172,6 @@ namespace UnityEngine {
     public bool useGUILayout = true;
 
     public Coroutine StartCoroutine(IEnumerator routine) => Engine.startCoroutine(this, routine);
-    public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-    public void StopCoroutine(IEnumerator routine) {
-      foreach (var c in Engine.coroutines) if (c.owner == (object)this && c.routine == routine) c.done = true;
-    }
-    public void StopAllCoroutines() {
-      foreach (var c in Engine.coroutines) if (c.owner == (object)this) c.done = true;
-    }
-    public static void print(object message) => Debug.Log(message);
   }
 
   public class YieldInstruction { }
@@ -226,7 +191,6 @@ namespace UnityEngine {
   public sealed class WaitForEndOfFrame : YieldInstruction { }
   public class AsyncOperation : YieldInstruction {
     public bool isDone { get; internal set; }
-    public float progress => isDone ? 1 : 0;
   }
 
   public class Transform : Component, IEnumerable {
@@ -239,7 +203,6 @@ namespace UnityEngine {
     public Vector3 localScale = Vector3.one;
 
     public Transform parent { get => parentT; set => SetParent(value, true); }
-    public void SetParent(Transform p) => SetParent(p, true);
     public void SetParent(Transform p, bool worldPositionStays) {
       Vector3 pos = position, scale = lossyScale; Quaternion rot = rotation;
       Engine.changeActivity(go, () => {
@@ -265,45 +228,25 @@ namespace UnityEngine {
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
     public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
-    public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-    public Vector3 up => rotation * Vector3.up;
-    public Vector3 right => rotation * Vector3.right;
+    public Vector3 forward => rotation * Vector3.forward;
 
     public Vector3 TransformPoint(Vector3 p) {
       var v = localPosition + localRotation * Vector3.Scale(localScale, p);
       return parentT == null ? v : parentT.TransformPoint(v);
     }
-    public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
     public Vector3 InverseTransformPoint(Vector3 p) {
       var q = parentT == null ? p : parentT.InverseTransformPoint(p);
       var v = Quaternion.Inverse(localRotation) * (q - localPosition);
       return new Vector3(div(v.x, localScale.x), div(v.y, localScale.y), div(v.z, localScale.z));
     }
-    public Vector3 TransformDirection(Vector3 d) => rotation * d;
-    public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-    public void Translate(Vector3 v, Space relativeTo = Space.Self) =>
-      position += relativeTo == Space.World ? v : TransformDirection(v);
-    public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-    public void Rotate(Vector3 euler, Space relativeTo = Space.Self) {
-      var q = Quaternion.Euler(euler);
-      if (relativeTo == Space.Self) localRotation = localRotation * q;
-      else rotation = q * rotation;
-    }
-    public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-    public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) {
-      if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-      else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-    }
-    public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
+    public void Rotate(Vector3 euler, Space relativeTo = Space.Self) => localRotation = localRotation * Quaternion.Euler(euler);
+    public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+    public void LookAt(Vector3 worldPosition) {
       var d = worldPosition - position;
-      if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
+      if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, Vector3.up);
     }
-    public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-    public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-    public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
 
-    public Transform root => parentT == null ? this : parentT.root;
     public int childCount => children.Count;
     public Transform GetChild(int index) => children[index];
     public Transform Find(string path) {
@@ -319,16 +262,10 @@ namespace UnityEngine {
 
   [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
   public sealed class RequireComponent : Attribute {
-    public Type m_Type0, m_Type1, m_Type2;
+    public Type m_Type0, m_Type1;
     public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     public RequireComponent(Type a, Type b) { m_Type0 = a; m_Type1 = b; }
-    public RequireComponent(Type a, Type b, Type c) { m_Type0 = a; m_Type1 = b; m_Type2 = c; }
   }
   [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
   [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-  [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-  [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-  [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-  [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-  [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine {
   public static class PlayerPrefs {
     class Store {
       public Dictionary<string, int> ints = new Dictionary<string, int>();
-      public Dictionary<string, float> floats = new Dictionary<string, float>();
       public Dictionary<string, string> strings = new Dictionary<string, string>();
     }
     static Store loaded;
@@ -25,12 +24,10 @@ namespace UnityEngine {
     }
     internal static void drop() { loaded = null; }
 
-    static void remove(string key) { store.ints.Remove(key); store.floats.Remove(key); store.strings.Remove(key); }
+    static void remove(string key) { store.ints.Remove(key); store.strings.Remove(key); }
     public static void SetInt(string key, int value) { remove(key); store.ints[key] = value; }
-    public static void SetFloat(string key, float value) { remove(key); store.floats[key] = value; }
     public static void SetString(string key, string value) { remove(key); store.strings[key] = value; }
     public static int GetInt(string key, int defaultValue = 0) => store.ints.TryGetValue(key, out var v) ? v : defaultValue;
-    public static float GetFloat(string key, float defaultValue = 0) => store.floats.TryGetValue(key, out var v) ? v : defaultValue;
     public static string GetString(string key, string defaultValue = "") => store.strings.TryGetValue(key, out var v) ? v : defaultValue;
     public static void DeleteAll() { loaded = new Store(); }
     public static void Save() {

@@ -2,7 +2,7 @@
 using System;
 
 namespace UnityEngine.SocialPlatforms {
-  public enum TimeScope { Today, Week, AllTime }
+  public enum TimeScope { AllTime = 2 }
 
   public interface IUserProfile {
     string userName { get; }
@@ -14,19 +14,11 @@ namespace UnityEngine.SocialPlatforms {
     void Authenticate(Action<bool> callback);
   }
 
-  public interface IScore {
-    string leaderboardID { get; set; }
-    long value { get; set; }
-    string userID { get; }
-    int rank { get; }
-    string formattedValue { get; }
-    void ReportScore(Action<bool> callback);
-  }
+  public interface IScore { }
 
   public interface IAchievement {
     string id { get; set; }
     double percentCompleted { get; set; }
-    bool completed { get; }
     void ReportProgress(Action<bool> callback);
   }
 }
@@ -42,7 +34,6 @@ namespace UnityEngine.SocialPlatforms.GameCenter {
     class Achievement : IAchievement {
       public string id { get; set; }
       public double percentCompleted { get; set; }
-      public bool completed => false;
       public void ReportProgress(Action<bool> callback) => callback(false);
     }
 
@@ -50,7 +41,6 @@ namespace UnityEngine.SocialPlatforms.GameCenter {
     public ILocalUser localUser => user;
     public IAchievement CreateAchievement() => new Achievement();
     public void ReportScore(long score, string board, Action<bool> callback) => callback(false);
-    public void ReportProgress(string id, double progress, Action<bool> callback) => callback(false);
     public static void ShowLeaderboardUI(string leaderboardID, TimeScope timeScope) { }
   }
 }
