@@ -19,14 +19,7 @@ static class Program {
 
     Engine.reset();
     Engine.setScreen(1280, 720);
-    var camera = new GameObject("Main Camera");
-    camera.tag = "MainCamera";
-    camera.AddComponent<Camera>();
-    camera.AddComponent<Skybox>();
-    camera.AddComponent<AudioSource>();
-    camera.AddComponent<AudioListener>();
-    camera.AddComponent<MuteMusic>();
-    new GameObject("Menu").AddComponent<MenuBehaviour>();
+    mainScene();
     Engine.step(step);
     print();
 
@@ -46,6 +39,18 @@ static class Program {
       print();
     }
     Engine.quit();
+  }
+
+  /// <summary>What the Main scene holds that the game looks up: the main camera and the menu object.</summary>
+  internal static void mainScene() {
+    var camera = new GameObject("Main Camera");
+    camera.tag = "MainCamera";
+    camera.AddComponent<Camera>();
+    camera.AddComponent<Skybox>();
+    camera.AddComponent<AudioSource>();
+    camera.AddComponent<AudioListener>();
+    camera.AddComponent<MuteMusic>();
+    new GameObject("Menu").AddComponent<MenuBehaviour>();
   }
 
   static void print() {

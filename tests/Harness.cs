@@ -51,17 +51,8 @@ public static class Harness {
     return MenuBehaviour.menu;
   }
 
-  /// <summary>The Main scene's objects without running a frame (a builder for Engine.sceneBuilders["Main"]).</summary>
-  public static void mainScene() {
-    var camera = new GameObject("Main Camera");
-    camera.tag = "MainCamera";
-    camera.AddComponent<Camera>();
-    camera.AddComponent<Skybox>();
-    camera.AddComponent<AudioSource>();
-    camera.AddComponent<AudioListener>();
-    camera.AddComponent<MuteMusic>();
-    new GameObject("Menu").AddComponent<MenuBehaviour>();
-  }
+  /// <summary>The host's Main scene objects without running a frame (a builder for Engine.sceneBuilders["Main"]).</summary>
+  public static void mainScene() => Program.mainScene();
 
   public static ScreenBase screen => MenuBehaviour.menu.screen;
 

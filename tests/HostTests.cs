@@ -7,8 +7,7 @@ using Xunit;
 
 public class HostTests {
   static string runHost(string input) {
-    var program = typeof(Harness).Assembly.GetType("Program") ?? Assembly.Load("Host").GetType("Program");
-    var main = program.GetMethod("Main", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+    var main = typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
     var (stdin, stdout) = (Console.In, Console.Out);
     var output = new StringWriter();
     Console.SetIn(new StringReader(input));
