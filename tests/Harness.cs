@@ -20,15 +20,15 @@ public static class Harness {
     var prefs = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".json");
     Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
     Engine.reset();
-    setStatic(typeof(MenuBehaviour), "menu", null);
-    setStatic(typeof(GeneralInfo), "prepared", false);
+    processStatics();
     GeneralInfo.StartedFromLevel = false;
     GeneralInfo.selectedWorld = 0;
-    processStatics();
   }
 
-  /// <summary>What a new process starts without: the highscores service, the run's counters and checkpoints.</summary>
+  /// <summary>What a new process starts without: the menu, GeneralInfo's preparation, the highscores service, the run's counters and checkpoints.</summary>
   static void processStatics() {
+    setStatic(typeof(MenuBehaviour), "menu", null);
+    setStatic(typeof(GeneralInfo), "prepared", false);
     setStatic(typeof(Highscores.Highscores), "_instance", null);
     Utils.LevelState.refreshInfo(null);
     Array.Clear((Array)typeof(Checkpoint).GetField("snapshots", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
@@ -39,8 +39,6 @@ public static class Harness {
   public static void restart() {
     Engine.quit();
     Engine.reset();
-    setStatic(typeof(MenuBehaviour), "menu", null);
-    setStatic(typeof(GeneralInfo), "prepared", false);
     processStatics();
   }
 

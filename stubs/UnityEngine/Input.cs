@@ -74,7 +74,7 @@ namespace UnityEngine {
 
     public static string loadedLevelName => Engine.loadedLevelName;
     public static void OpenURL(string url) => Engine.openedUrls.Add(url);
-    public static void Quit() { PlayerPrefs.Save(); Engine.quitRequested = true; }
+    public static void Quit() => Engine.quitRequested = true;
     public static void LoadLevelAdditive(string name) => Engine.pendingScenes.Add(name);
   }
 

@@ -45,7 +45,6 @@ namespace UnityEngine {
   public sealed class GameObject : Object {
     [NonSerialized] internal readonly List<Component> components = new List<Component>();
     [NonSerialized] internal bool inWorld;
-    string goName;
     public string tag = "Untagged";
     public int layer;
     public bool activeSelf { get; private set; } = true;
@@ -53,7 +52,7 @@ namespace UnityEngine {
 
     public GameObject() : this("New Game Object") { }
     public GameObject(string name) {
-      goName = name;
+      this.name = name;
       transform = new Transform();
       transform.gameObject = this;
       components.Add(transform);
@@ -62,7 +61,6 @@ namespace UnityEngine {
     }
     public GameObject(string name, params Type[] types) : this(name) { foreach (var t in types) AddComponent(t); }
 
-    public override string name { get => goName; set => goName = value; }
     public GameObject gameObject => this;
     public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
     public bool CompareTag(string t) => tag == t;
