@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Analytics.Data;
+using com.beltelor.TLPLib.Functional;
 using Matching = com.beltelor.TLPLib.Functional.Matching;
 using Data;
 using UnityEngine;

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using com.beltelor.TLPLib.Functional;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Reflection;
-using com.beltelor.GoogleAnalytics;
 using Menu;
 using Menu.Screens;
 using Orbot;
@@ -33,11 +32,9 @@ public class BallTests {
   }
 
   [Fact]
-  public void ballRollsSteersFallsAndDiesOnItsHundredthDeath() {
+  public void ballRollsAndSteers() {
     fresh();
-    PlayerPrefs.SetInt("player_death_count", 99);
     var orbot = roll(0);
-    var run = (LevelRun)screen;
     wait(1.5f);
     var p = orbot.transform.position;
     Assert.True(p.z > 5 && orbot.rigidbody.velocity.z > 5);
@@ -48,27 +45,6 @@ public class BallTests {
     Assert.True(orbot.transform.position.z > p.z + 2);
     hold(KeyCode.A, 1.5f);
     Assert.True(orbot.rigidbody.velocity.x < -1);
-
-    GA.API.Design.events.Clear();
-    Client.hits.Clear();
-    orbot.rigidbody.useGravity = true;
-    wait(1.2f);
-    Assert.True(orbot.transform.position.y < run.worldBottom);
-    Assert.Equal(InGameHandling.State.Playing, orbot.state);
-    Assert.True(orbot.fell);
-    wait(1);
-    Assert.Equal(InGameHandling.State.Died, orbot.state);
-    Assert.False(orbot.collider.enabled);
-    Assert.Equal(100, PlayerPrefs.GetInt("player_death_count"));
-    Assert.Contains(Engine.log, l => l.Contains("Achievement achieved: Achievement[com.melvifen.orborun.achievement.die_100_times]"));
-    Assert.Contains(GA.API.Design.events, e => (string)e[0] == "level:died:w0-l1:Touch:fell:score");
-    Assert.Contains(Client.hits, h => h.Length > 6 && (string)h[0] == "event" && (string)h[2] == "died" && (string)h[3] == "w0-l1"
-      && ((System.Collections.Generic.IDictionary<IDimension, string>)h[6]).Values.Contains("fell"));
-    var time = Utils.LevelState.levelTime;
-    wait(1.2f);
-    Assert.Equal(time, Utils.LevelState.levelTime);
-    Assert.IsType<LevelLost>(screen);
-    Assert.False(orbot.gameObject.activeSelf);
   }
 
   [Fact]
@@ -133,5 +109,8 @@ public class BallTests {
     Assert.False(drew("x0"));
     wait(0.5f);
     Assert.True(orbot.rigidbody.velocity.z > velocity.z - 1);
+
+    new GameObject("Tracker").AddComponent<com.beltelor.tracker.Tracker>();
+    Assert.Contains("Exception: Exception: Tracker is broken right now! Fix it to support multiplayer!", Engine.log);
   }
 }

@@ -112,15 +112,15 @@ public class EndlessTests {
     Assert.False(GeneralInfo.StartedFromLevel);
   }
 
-  static FBScore score(string id, long points) => new FBScore(new FBUser(id, "name " + id), new FBApp("app", "Orborun"), points);
+  static FBScore score(string id, long points) => new FBScore(new FBUser(id, "name " + id), new FBApp("app", "app"), points);
 
   [Fact]
   public void scoresParseFromAResponseAndAreBeatenOnceEachAsTheRunPassesThem() {
     Harness.fresh();
     var parsed = FBScore.fromResult(new FBResult(
-      "{\"data\":[{\"user\":{\"id\":\"1\",\"name\":\"Ann\"},\"application\":{\"id\":\"9\",\"name\":\"Orborun\"},\"score\":120}," +
-      "{\"user\":{\"id\":\"2\",\"name\":\"Bob\"},\"application\":{\"id\":\"9\",\"name\":\"Orborun\"},\"score\":80}]}")).get;
-    Assert.Equal(new[] { "Ann 120 Orborun", "Bob 80 Orborun" }, parsed.Select(s => s.user.name + " " + s.score + " " + s.application.name));
+      "{\"data\":[{\"user\":{\"id\":\"1\",\"name\":\"Ann\"},\"application\":{\"id\":\"9\",\"name\":\"app\"},\"score\":120}," +
+      "{\"user\":{\"id\":\"2\",\"name\":\"Bob\"},\"application\":{\"id\":\"9\",\"name\":\"app\"},\"score\":80}]}")).get;
+    Assert.Equal(new[] { "Ann 120 app", "Bob 80 app" }, parsed.Select(s => s.user.name + " " + s.score + " " + s.application.name));
     Assert.False(FBScore.fromResult(new FBResult("", "no network")).isDefined);
     Assert.Contains("Warning: FBScore#fromResult - result.Error: no network", Engine.log);
 

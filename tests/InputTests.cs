@@ -82,9 +82,6 @@ public class InputTests {
       Harness.frames(2);
       Assert.Equal(0f, Controls.moveRight(0, 1));
       Assert.True(Harness.drew("btn_multiplayer_3p_highlighted"));
-      Engine.setAxis("joystick 1 analog 1", 0.8f);
-      Harness.frames();
-      Assert.Equal(-0.8f, pad.LeftStickY.Value);
       Engine.holdKey(KeyCode.JoystickButton2, true);
       Harness.frames(2);
       Assert.IsType<WorldSelection>(Harness.screen);

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using com.beltelor.GoogleAnalytics;
+using Data;
 using Menu.Screens;
 using Orbot;
 using UnityEngine;
@@ -92,7 +94,11 @@ public class LevelTests {
     Assert.True(ball.transform.position.z > 1);
     Assert.InRange(LevelState.levelTime, 0.3f, 0.5f);
 
+    var other = new GameObject("other").AddComponent<SphereCollider>();
+    ball.world.GetComponentInChildren<EndColider>().gameObject.SendMessage("OnTriggerEnter", other);
+    Assert.Equal(InGameHandling.State.Playing, ball.state);
     reach<EndColider>(ball);
+    Assert.Equal(InGameHandling.State.Won, ball.state);
     Harness.wait(1.5f);
     Assert.Equal("LevelWon", screen);
     Assert.Equal(3, GeneralInfo.getStars(0, 1));
@@ -116,12 +122,30 @@ public class LevelTests {
   }
 
   [Fact]
-  public void fallWithoutCheckpointLosesAndRetryLoadsTheSameLevel() {
+  public void fallWithoutCheckpointDiesOnTheHundredthDeathLosesAndRetryLoadsTheSameLevel() {
     start();
-    Harness.wait(4);
+    PlayerPrefs.SetInt("player_death_count", 99);
+    GA.API.Design.events.Clear();
+    Client.hits.Clear();
+    var ball = run.orbots[0];
+    Harness.wait(1.2f);
+    Assert.True(ball.transform.position.y < run.worldBottom);
+    Assert.Equal(InGameHandling.State.Playing, ball.state);
+    Assert.True(ball.fell);
+    Harness.wait(1);
+    Assert.Equal(InGameHandling.State.Died, ball.state);
+    Assert.False(ball.collider.enabled);
+    Assert.Equal(100, PlayerPrefs.GetInt("player_death_count"));
+    Assert.Contains(Engine.log, l => l.Contains("Achievement achieved: " + Achievement.Die100Times));
+    Assert.Contains(GA.API.Design.events, e => (string)e[0] == "level:died:w0-l1:Touch:fell:score");
+    Assert.Contains(Client.hits, h => h.Length > 6 && (string)h[0] == "event" && (string)h[2] == "died" && (string)h[3] == "w0-l1"
+      && ((IDictionary<IDimension, string>)h[6]).Values.Contains("fell"));
+    var time = LevelState.levelTime;
+    Harness.wait(3);
+    Assert.Equal(time, LevelState.levelTime);
     Assert.Equal("LevelLost", screen);
+    Assert.False(ball.gameObject.activeSelf);
     Assert.True(Harness.drew("Level failed"));
-    Assert.Equal(1, PlayerPrefs.GetInt("player_death_count"));
     Assert.Equal(7, GameObject.Find("EndEffect(Clone)").GetComponentsInChildren<Rigidbody>().Length);
     Assert.Equal(0, GeneralInfo.getStars(0, 1));
 

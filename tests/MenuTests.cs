@@ -250,17 +250,6 @@ public class MenuTests {
   }
 
   [Fact]
-  public void coinCounterOpensTheCoinStore() {
-    fresh();
-    toWorlds();
-    tap("coin1");
-    Assert.IsType<BuyCoins>(screen);
-    Assert.True(drew("coins_pack_1"));
-    tap("btn_back");
-    Assert.IsType<WorldSelection>(screen);
-  }
-
-  [Fact]
   public void orbotsButtonTurnsTheCameraToTheShopAndBack() {
     fresh();
     toWorlds();

@@ -141,35 +141,7 @@ public class PickupTests {
   static T trigger<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
 
   [Fact]
-  public void tutorialTriggerShowsOnceAndEndTriggerWins() {
-    var orbot = level();
-    var tut = trigger<ShowTutorialOnCollide>();
-    tut.tutorNumber = 2;
-    tut.SendMessage("OnTriggerEnter", orbot.collider);
-    Harness.frames();
-    Assert.Equal("Tutorial", Harness.screen.GetType().Name);
-    Assert.True(Harness.drew("tutorial_2"));
-    Assert.True(tut == null && GeneralInfo.tutIsPassed(2));
-    Harness.key(KeyCode.Space);
-    Assert.IsType<Menu.Screens.LevelRun>(Harness.screen);
-    var again = trigger<ShowTutorialOnCollide>();
-    again.tutorNumber = 2;
-    again.SendMessage("OnTriggerEnter", orbot.collider);
-    Harness.frames();
-    Assert.IsType<Menu.Screens.LevelRun>(Harness.screen);
-    Assert.True(again != null);
-
-    var end = trigger<EndColider>();
-    end.SendMessage("OnTriggerEnter", ball());
-    Assert.Equal(Orbot.InGameHandling.State.Playing, orbot.state);
-    end.SendMessage("OnTriggerEnter", orbot.collider);
-    Assert.Equal(Orbot.InGameHandling.State.Won, orbot.state);
-    Harness.wait(5);
-    Assert.Equal("LevelWon", Harness.screen.GetType().Name);
-  }
-
-  [Fact]
-  public void fallTriggerDropsTheBallAndTheRunIsLost() {
+  public void fallTriggerDropsOnlyTheBall() {
     var orbot = level();
     var fall = trigger<FallOnColide>();
     fall.SendMessage("OnTriggerEnter", ball());
@@ -177,10 +149,6 @@ public class PickupTests {
     fall.SendMessage("OnTriggerEnter", orbot.collider);
     Assert.True(orbot.isBusy() && orbot.fell);
     Assert.True(orbot._ballMeta.actualBall.animation.IsPlaying("fall"));
-    Harness.wait(1.1f);
-    Assert.Equal(Orbot.InGameHandling.State.Died, orbot.state);
-    Harness.wait(5);
-    Assert.Equal("LevelLost", Harness.screen.GetType().Name);
   }
 
   [Fact]

@@ -155,19 +155,19 @@ public class ProgressTests {
     Assert.True(r.isBetterScore && !r.isBetterTime);
     r = hs.register(new LevelGameMode(1, 3), 250, 60f);
     Assert.True(r.isBetterScore && r.isBetterTime);
-    Assert.Contains(Engine.log, l => l.Contains("submit score 850 for leaderboard com.melvifen.orborun.leaderboard.lb_w1_score"));
+    Assert.Contains(Engine.log, l => l.Contains("submit score 850 for leaderboard ") && l.Contains(".lb_w1_score because"));
     restart();
     r = Highscores.Highscores.Instance.register(level, 600, 40f);
     Assert.True(!r.isBetterScore && !r.isBetterTime);
     r = Highscores.Highscores.Instance.register(level, 100, 39.99f);
     Assert.True(!r.isBetterScore && r.isBetterTime);
-    Assert.Contains(Engine.log, l => l.Contains("submit score 850 for leaderboard com.melvifen.orborun.leaderboard.lb_score"));
+    Assert.Contains(Engine.log, l => l.Contains("submit score 850 for leaderboard ") && l.Contains(".lb_score because"));
   }
 
   [Fact]
   public void failedAchievementIsRetriedAfterARestart() {
     fresh();
-    const string failed = "Cannot complete achievement com.melvifen.orborun.achievement.die_100_times because";
+    var failed = "Cannot complete achievement " + Achievement.Die100Times.id + " because";
     Highscores.Highscores.Instance.achieve(Achievement.Die100Times);
     Assert.Single(Engine.log, l => l.Contains(failed));
     restart();

@@ -89,6 +89,9 @@ public class ScreenTests {
     Harness.key(KeyCode.Space);
     Harness.frames();
     Assert.Equal("BuyCoins", screen);
+    Harness.click("btn_back");
+    Harness.frames();
+    Assert.Equal("WorldSelection", screen);
   }
 
   [Fact]
@@ -145,6 +148,7 @@ public class ScreenTests {
     Harness.frames();
     Assert.Equal("Tutorial", screen);
     Assert.True(Harness.drew("tutorial_2"));
+    Assert.True(GeneralInfo.tutIsPassed(2));
     var time = Utils.LevelState.levelTime;
     var z = ball.transform.position.z;
     Harness.wait(1);
@@ -158,5 +162,11 @@ public class ScreenTests {
     Assert.True(Utils.LevelState.levelTime > time);
     Assert.True(ball.transform.position.z > z);
     Assert.False(trigger);
+    var again = new GameObject("again").AddComponent<ShowTutorialOnCollide>();
+    again.tutorNumber = 2;
+    again.SendMessage("OnTriggerEnter", ball.collider);
+    Harness.frames();
+    Assert.Same(run, Harness.screen);
+    Assert.True(again);
   }
 }

@@ -9,6 +9,7 @@ using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 using Utils;
 using Utils.Facebook;
+using com.beltelor.TLPLib.Concurrent;
 using Texture = UnityEngine.Texture;
 
 namespace Data {

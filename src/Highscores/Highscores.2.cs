@@ -1,6 +1,8 @@
 using System;
+using com.beltelor.TLPLib.Android;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Functional.Matching;
+using com.beltelor.TLPLib.Logger;
 using com.beltelor.u3d_gps_bridge;
 using Data;
 using Menu.Popups;

@@ -1,4 +1,6 @@
 using System;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using Menu.Popups;
 using Menu.Screens;
 using UnityEngine;

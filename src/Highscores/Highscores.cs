@@ -1,4 +1,6 @@
 using System;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using com.beltelor.u3d_gps_bridge;
 using Menu.Popups;
 using Menu.Screens;

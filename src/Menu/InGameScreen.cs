@@ -7,6 +7,8 @@ using Data;
 using com.beltelor.TLPGame;
 
 using Utils;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Functional.Matching;
 
 namespace Menu {

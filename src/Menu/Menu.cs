@@ -3,9 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using com.beltelor.TLPGame;
 using UnityEngine;
+using com.beltelor.TLPLib.Concurrent;
 
 
 using Analytics;
+using com.beltelor.TLPLib.Android;
+using com.beltelor.TLPLib.Logger;
 using Menu;
 using Menu.Screens;
 using Coroutine = com.beltelor.TLPLib.Concurrent.Coroutine;

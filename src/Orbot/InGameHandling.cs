@@ -9,6 +9,7 @@ using UnityEngine;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using System.Linq;
 using Utils;
 

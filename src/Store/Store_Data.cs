@@ -1,5 +1,6 @@
 using System;
 using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 
 namespace Store {
 	/// <summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using InControl;
 using com.beltelor.TLPLib.Android;
 using com.beltelor.TLPLib.Functional;
+using Facebook;
 using UnityEngine;
 
 namespace Utils {

@@ -1,4 +1,6 @@
 using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
+using Facebook.MiniJSON;
 using Menu;
 using UnityEngine;
 

@@ -1,4 +1,6 @@
 using System;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
 using Facebook;
 using UnityEngine;
 

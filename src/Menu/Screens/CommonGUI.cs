@@ -4,6 +4,7 @@ using System.Linq;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Utilities;
 using Data;
 using Menu.Screens.Components;
 using UnityEngine;

@@ -5,6 +5,7 @@ using Utils;
 using utils;
 using Facebook;
 using Utils.Facebook;
+using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 using Data;
 using com.beltelor.TLPLib.Functional;

@@ -1,7 +1,10 @@
 using UnityEngine;
 using Utils;
 using Object = UnityEngine.Object;
+using TLPLib = com.beltelor.TLPLib;
 using TLPGame = com.beltelor.TLPGame.TLPGame;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
 using Scripts.Menu;
 using Scripts;
 using MainMenu = Menu.Screens.MenuSelectScreen;

@@ -3,6 +3,7 @@ using UnityEngine;
 using Utils;
 using TLPLib = com.beltelor.TLPLib;
 using TLPGame = com.beltelor.TLPGame.TLPGame;
+using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Functional;
 
 namespace Menu.Screens {

@@ -1,4 +1,6 @@
 using com.beltelor.TLPGame;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using Data;
 using Highscores;
 using Menu.Popups;

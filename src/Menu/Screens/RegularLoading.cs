@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Newtonsoft.Json.Utilities;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using UnityEngine;

@@ -3,6 +3,7 @@ using UnityEngine;
 using com.beltelor.TLPLib;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 
 namespace com.beltelor.LORVARELGame.AdNetworks {
