@@ -19,8 +19,8 @@ public class InputTests {
     return r;
   }
 
-  static string steerTouch(int players, float x) {
-    Engine.touches.Add(new Touch { position = new Vector2(x, 300), phase = TouchPhase.Began });
+  static string steerTouch(int players, float x, float y = 300) {
+    Engine.touches.Add(new Touch { position = new Vector2(x, y), phase = TouchPhase.Began });
     var r = steer(players);
     Engine.touches.Clear();
     return r;
@@ -43,6 +43,7 @@ public class InputTests {
     Assert.Equal("-R --", steerTouch(2, 500));
     Assert.Equal("-- L-", steerTouch(2, 700));
     Assert.Equal("-- -- -R", steerTouch(3, 1200));
+    Assert.Equal("L- -- -- --", steerTouch(4, 100, 600));
   }
 
   [Fact]

@@ -77,6 +77,7 @@ public class LevelTests {
   [Fact]
   public void levelIsLoadedPlayedAndWonThenNextLoadsLevelTwo() {
     toLevels();
+    GeneralInfo.setActiveBall(1, 5);
     Harness.click("level01"); Harness.wait(1);
     Assert.Equal("LevelStart", screen);
     Assert.True(Harness.drew("Level 1") && Harness.drew("Press any key to roll!"));
@@ -101,6 +102,8 @@ public class LevelTests {
     Assert.Equal(InGameHandling.State.Won, ball.state);
     Harness.wait(1.5f);
     Assert.Equal("LevelWon", screen);
+    var robot = GameObject.Find("robot_no1(Clone)").GetComponent<robotRenderer>().rendererGameObject;
+    Assert.Equal("BallMats/robotNr1SciFi5", robot.renderer.sharedMaterial.name);
     Assert.Equal(3, GeneralInfo.getStars(0, 1));
     Assert.Equal(300, GeneralInfo.totalCoins);
     Assert.True(GeneralInfo.getUnlocked(0, 2));

@@ -61,6 +61,7 @@ public class ScreenTests {
     Harness.frames();
     Assert.Equal("BuyCoins", screen);
     var pack = global::Store.Data.COINS[1];
+    Assert.True(Harness.drew(pack.value + "\n$2.99"));
     try {
       IAP.testPurchasesPaid = true;
       Harness.click("coins_pack_2");

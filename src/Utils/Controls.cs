@@ -58,8 +58,8 @@ public static class Controls
         }
     }
 
-    public static Rect playerScreenRect(int player, int players) {
-        var uvRect = playerRect(player, players);
+    public static Rect playerScreenRect(int player, int players, bool forCamera = false) {
+        var uvRect = playerRect(player, players, forCamera);
         return new Rect(uvRect.xMin * Screen.width, uvRect.yMin * Screen.height, uvRect.width * Screen.width, uvRect.height * Screen.height);
     }
                                     
@@ -397,10 +397,11 @@ public static class Controls
 
     /// <summary>
     /// Each player's screen area is split in half. A touch in the left half steers left, in the
-    /// right half steers right, and any touch counts.
+    /// right half steers right, and any touch counts. Touch positions count from the bottom, as
+    /// the camera's rect does.
     /// </summary>
     private static bool touchingSide(int player, int players, bool left) {
-        var rect = playerScreenRect(player, players);
+        var rect = playerScreenRect(player, players, forCamera: true);
         var halfWidth = rect.width / 2;
         var sideRect =
             left ? new Rect(rect.xMin, rect.yMin, halfWidth, rect.height)

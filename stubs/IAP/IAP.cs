@@ -1,7 +1,6 @@
-// Stand-in for the in-app billing plugin (IAP): records what it is asked; products come back without a price and purchases are not paid.
+// Stand-in for the in-app billing plugin (IAP) on a device without billing: records what it is asked; no product data comes back and purchases are not paid.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 public class IAPProduct {
   public string productId, title, price, description;
@@ -16,7 +15,7 @@ public static class IAP {
 
   public static void requestProductData(string[] iosProductIdentifiers, string[] androidSkus, Action<List<IAPProduct>> completionHandler) {
     calls.Add("requestProductData " + string.Join(",", androidSkus));
-    completionHandler(androidSkus.Select(id => new IAPProduct { productId = id, title = id, price = "", description = "" }).ToList());
+    completionHandler(new List<IAPProduct>());
   }
 
   // Answers (paid, error).

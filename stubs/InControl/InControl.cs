@@ -1,4 +1,4 @@
-// Working replacement for InControl: devices attached by the host or a test (InputManager.attachDevice), updated each frame.
+// Working replacement for InControl: devices attached by whoever plays the engine's part: the tests (InputManager.attachDevice), updated each frame.
 // Raw joystick input convention: UnityInputDevice(profile, n) reads button k as Input.GetKey("joystick n button k")
 // and analog axis k as Input.GetAxisRaw("joystick n analog k").
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine): rigidbodies and colliders as plain state; no physics engine (bodies move by their velocity, contacts come from the host).
+// Stand-in for Unity's engine (UnityEngine): rigidbodies and colliders as plain state; no physics engine (bodies move by their velocity, contacts come from whoever plays the engine's part: the tests, through SendMessage).
 namespace UnityEngine {
   [System.Flags]
   public enum RigidbodyConstraints { FreezePositionY = 4 }

@@ -15,6 +15,8 @@
 // field its transform, another Component-typed field that object's component of the field's type; arrays of
 // references too. Any other string for an asset-typed field (Texture, Material, AudioClip...) is Resources.Load(string, fieldType).
 // The prefab is kept out of the world (no updates, not found by Find/FindObjectsOfType); the game Instantiates it.
+// An untyped Load gives the kind of asset that lives at the path: a blank placeholder file "<path>.mat" (a Material) or
+// "<path>.ttf" (a Font) among the same resources says which; with none, the asset is a texture.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +28,7 @@ using UnityEngine.StandIn;
 namespace UnityEngine {
   public static class Resources {
     internal static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+    static readonly Dictionary<string, Type> kinds = new Dictionary<string, Type> { [".mat"] = typeof(Material), [".ttf"] = typeof(Font) };
 
     public static Object Load(string path) => Load(path, null);
     public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
@@ -34,20 +37,22 @@ namespace UnityEngine {
       var json = description(path);
       Object result;
       if (json != null && (type == null || type.IsAssignableFrom(typeof(GameObject)))) result = build(JObject.Parse(json));
-      else result = placeholder(path, type ?? typeof(Texture2D));
+      else result = placeholder(path, type ?? kindAt(path));
       return cache[(path, type)] = result;
     }
     public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
 
+    static Assembly holding(string resource) =>
+      AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(asm => !asm.IsDynamic && asm.GetManifestResourceNames().Contains(resource));
+
     static string description(string path) {
-      var resource = path + ".json";
-      foreach (var asm in AppDomain.CurrentDomain.GetAssemblies()) {
-        if (asm.IsDynamic || !asm.GetManifestResourceNames().Contains(resource)) continue;
-        using var reader = new System.IO.StreamReader(asm.GetManifestResourceStream(resource));
-        return reader.ReadToEnd();
-      }
-      return null;
+      var asm = holding(path + ".json");
+      if (asm == null) return null;
+      using var reader = new System.IO.StreamReader(asm.GetManifestResourceStream(path + ".json"));
+      return reader.ReadToEnd();
     }
+
+    static Type kindAt(string path) => kinds.FirstOrDefault(k => holding(path + k.Key) != null).Value ?? typeof(Texture2D);
 
     static Object placeholder(string path, Type type) {
       Object o;
