@@ -71,8 +71,8 @@ public class LevelTests {
   // The floor's part: the ball keeps its height.
   static void hold(InGameHandling ball) => ball.rigidbody.constraints = RigidbodyConstraints.FreezePositionY;
 
-  static void reach<T>(InGameHandling ball) where T : Component =>
-    ball.world.GetComponentInChildren<T>().gameObject.SendMessage("OnTriggerEnter", ball.collider);
+  static void reach<T>(InGameHandling ball, Collider by = null) where T : Component =>
+    ball.world.GetComponentInChildren<T>().gameObject.SendMessage("OnTriggerEnter", by ?? ball.collider);
 
   [Fact]
   public void levelIsLoadedPlayedAndWonThenNextLoadsLevelTwo() {
@@ -95,8 +95,7 @@ public class LevelTests {
     Assert.True(ball.transform.position.z > 1);
     Assert.InRange(LevelState.levelTime, 0.3f, 0.5f);
 
-    var other = new GameObject("other").AddComponent<SphereCollider>();
-    ball.world.GetComponentInChildren<EndColider>().gameObject.SendMessage("OnTriggerEnter", other);
+    reach<EndColider>(ball, new GameObject("other").AddComponent<SphereCollider>());
     Assert.Equal(InGameHandling.State.Playing, ball.state);
     reach<EndColider>(ball);
     Assert.Equal(InGameHandling.State.Won, ball.state);
