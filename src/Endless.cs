@@ -123,12 +123,9 @@ public class Endless : MonoBehaviour
     // One level per 100 seconds of play: at 250 s the target is 3, capped at 4.
     if (level < MAX_LEVEL && level < 1 + Mathf.FloorToInt(LevelState.levelTime / 100)) {
       level++;
-      // Leaving pipe mode lets the gate piece be chosen from the non-pipe path.
-      pipe = false;
+      // Inside a pipe, the next build places the pipe exit and the gate follows it.
       createGate = true;
     }
-
-    if(jumpCooldown > 0) jumpCooldown--;
 
     // Builds ahead while the ball is within 50 units of the spawn point along the current heading.
     if (direction.y > 0 && transform.position.z > currentZ - 50
@@ -162,6 +159,7 @@ public class Endless : MonoBehaviour
       }
 
       if(turnCooldown>0) turnCooldown--;
+      if(jumpCooldown > 0) jumpCooldown--;
       
       createPlatform();
 

@@ -62,6 +62,7 @@ public class EndlessTests {
     near(Vector3.forward, built[0].forward);
     Assert.Equal("gridas1", sky.material.name);
     run(40, () => 0);
+    while (built.Count(b => b.info.invertPipe) % 2 == 0) run(1, () => 0);
     LevelState.levelTime = 150;
     run(10, () => 0);
     for (var i = 1; i < built.Count; i++) {
@@ -74,6 +75,7 @@ public class EndlessTests {
     var gateClone = GameObject.FindGameObjectWithTag("EndlessGate");
     var afterGate = built.First(b => b.go.name == "Start(Clone)" && b.go.transform.position == gateClone.transform.position);
     Assert.All(built.Skip(built.IndexOf(afterGate) + 1), b => Assert.Equal("S2(Clone)", b.go.name));
+    Assert.Equal("ps(Clone)", built[built.IndexOf(afterGate) - 1].go.name);
     Assert.Equal(18, ball.transform.parent.childCount - 1);
     ball.SendMessage("OnTriggerEnter", gateClone.GetComponent<Collider>());
     Assert.Equal("gridas2", sky.material.name);
