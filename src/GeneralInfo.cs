@@ -366,7 +366,7 @@ public static class GeneralInfo {
   /// Returns true if ball is already unlocked or has been bought now.
   /// </summary>
   public static bool unlockSkin(int robotNr, int skinNr) {
-    if (totalCoins < getSkinPrice(skinNr)) {
+    if (totalCoins < getSkinPrice(skinNr) && skinLocked(robotNr, skinNr)) {
       return false;
     }
 
@@ -405,7 +405,7 @@ public static class GeneralInfo {
   /// </summary>
   public static bool unlockRobot(int robotNr) {
     var price = getRobotPrice(robotNr);
-    if (totalCoins < price) {
+    if (totalCoins < price && robotLocked(robotNr)) {
       return false;
     }
 

@@ -66,11 +66,14 @@ public class ProgressTests {
     Assert.False(GeneralInfo.skinLocked(1, 4));
     Assert.Equal(0, GeneralInfo.totalCoins);
     Assert.Equal(4, GeneralInfo.activeBall[1]);
+    Assert.True(GeneralInfo.unlockSkin(1, 4));
 
     Assert.False(GeneralInfo.unlockRobot(2));
     Assert.True(GeneralInfo.robotLocked(2));
     Assert.Equal(5000, GeneralInfo.coinsNeededForRobotUnlock(2));
     GeneralInfo.totalCoins = 7600;
+    Assert.True(GeneralInfo.unlockRobot(3));
+    Assert.Equal(100, GeneralInfo.totalCoins);
     Assert.True(GeneralInfo.unlockRobot(3));
     Assert.Equal(100, GeneralInfo.totalCoins);
 
