@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.beltelor.TLPLib;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using Data;
 using Facebook;
 using Menu;
@@ -136,6 +138,20 @@ public class EndlessTests {
     foreach (var points in new long[] { 25, 30, 30, 45, 70, 70, 99, 100, 200 }) beater.currentScore = points;
     Assert.Equal(new[] { "b", "c", "e" }, beaten);
     Assert.False(beater.nextToBeat.isDefined);
+
+    Harness.startMenu();
+    var menuScreen = Harness.screen;
+    var holder = new GameObject("CardHolder");
+    var board = RxRef.a(F.none<GameFBScores>());
+    MenuBehaviour.menu.screen = new LevelRun(menuScreen,
+      new InGameRunningScreen.GameResources(new GameObject[0], new Orbot.InGameHandling[0], 0), new EndlessGameMode(board, 0));
+    board.value = F.some(GameFBScores.apply("me", new[] { score("me", 10), score("a", 30), score("b", 60) }));
+    board.value = F.some(GameFBScores.apply("me", new[] { score("me", 10), score("a", 40), score("b", 60) }));
+    LevelState.levelTime = 45;
+    Assert.Equal(new[] { "name\na" }, holder.GetComponentsInChildren<TextMesh>().Select(t => t.text));
+    MenuBehaviour.menu.screen = menuScreen;
+    LevelState.levelTime = 70;
+    Assert.Equal(1, holder.transform.childCount);
   }
 
   [Fact]
@@ -163,6 +179,8 @@ public class EndlessTests {
       string board() => string.Join(",", Enumerable.Range(0, 6).Where(i => Harness.drew("name " + i)));
       Assert.Equal("0,1,2,3,4", board());
       Assert.True(Harness.drew("110"));
+      float top(string what) => Harness.find(what).rect.y;
+      Assert.True(top("name 0") < top("20") && top("20") < top("name 1"));
       void page(string button) { Harness.click(button); Harness.frames(); }
       page("<");
       Assert.Equal("0,1,2,3,4", board());

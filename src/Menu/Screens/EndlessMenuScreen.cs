@@ -61,13 +61,13 @@ namespace Menu.Screens {
                     // those rows are skipped.
                     for (int i = scoreWindowIndex; i < scoreWindowIndex + 5; i++) {
                         s.scores.get(i).each(score => {
-                            Rect pictureRect = rRect(0.1f, 0.1f, 0.2f + 0.1f * i, 0.1f);
+                            Rect pictureRect = rRect(0.1f, 0.2f + 0.1f * (i - scoreWindowIndex), 0.1f, 0.1f);
                             score.user.picture.get.value.flatMap(a => a.value).voidFold(
                                 () => GUI.Button(pictureRect, "no img"),
                                 texture => GUI.DrawTexture(pictureRect, texture, ScaleMode.ScaleAndCrop)
                             );
-                            GUI.Label(rRect(0.25f, 0.15f, 0.2f + 0.05f * i, 0.05f), score.user.name);
-                            GUI.Label(rRect(0.25f, 0.15f, 0.25f + 0.05f * i, 0.05f), score.score.ToString());
+                            GUI.Label(rRect(0.25f, 0.2f + 0.1f * (i - scoreWindowIndex), 0.15f, 0.05f), score.user.name);
+                            GUI.Label(rRect(0.25f, 0.25f + 0.1f * (i - scoreWindowIndex), 0.15f, 0.05f), score.score.ToString());
                         });
                     }
                     if (GUI.Button(rpRect(0.1f, 0.2f, 0.7f, 0.75f), "<")) {

@@ -105,8 +105,9 @@ namespace Menu.Screens {
           .subscribe(s => {
             var beater =
               new Data.FBScoreBeater(s, 20, 5, onScoreBeaten, true);
-            // Each score reassigns scoreSub, so only the last level-time subscription is held for
-            // later release.
+            // Each new board releases the previous board's level-time subscription, so only one
+            // beater follows the level time.
+            scoreSub.each(a => { a.unsubscribe(); });
             scoreSub = F.some(
               Utils.LevelState.levelTimeRef.subscribe(a => { beater.currentScore = (long) a; })
             );
