@@ -51,7 +51,7 @@ namespace Menu.Screens {
                 inGameCommonGui = new InGameCommonGui(this, ((InGameCommonGui.Options.Builder) InGameCommonGui.Options.Builder.apply()
                     .withTopMenu(!Device.isDesktop))
                     .withMenuButton(withoutMenuButton ? null : (System.Action)quitAction)
-                    .withPauseButton(transitionToLevelPaused)
+                    .withPauseButton(pauseAction)
                     .build());
             }
             else {
