@@ -10,7 +10,7 @@ public class ScaleDownIfRendered : MonoBehaviour {
 	void Update () {
         // The object shrinks only while it is visible. Each frame scales it by 0.975 until x is
         // under 0.3, then it is destroyed. Starting from 1 this takes about 48 frames.
-        if (renderer.enabled)
+        if (renderer.isVisible)
         {
             var tr = gameObject.transform;
             Vector3 sc = tr.localScale;

@@ -36,7 +36,7 @@ public class EffectTests {
     Harness.fresh();
     var remove = add<RemoveAfter>(); remove.delay = 1.5f;
     var jitter = add<ScaleAround>(); jitter.transform.localScale = new Vector3(2, 3, 4);
-    var shrink = add<ScaleDownIfRendered>(); shrink.gameObject.AddComponent<MeshRenderer>().enabled = false;
+    var shrink = add<ScaleDownIfRendered>(); shrink.gameObject.AddComponent<MeshRenderer>();
     Engine.setScreen(1920, 1080);
     var width = add<ScaleWidthFromHeight>(); width.transform.localScale = new Vector3(2, 1, 1);
     Harness.wait(0.9f);
@@ -45,7 +45,7 @@ public class EffectTests {
     near(1.125f, width.transform.localScale.x, 0.001f);
     for (var i = 0; i < 10; i++, Harness.frames()) Assert.InRange(jitter.transform.localScale.x, 2, 2.03f);
     Assert.Equal(new Vector3(3, 4), new Vector3(jitter.transform.localScale.y, jitter.transform.localScale.z));
-    shrink.renderer.enabled = true;
+    shrink.renderer.isVisible = true;
     Harness.frames(10);
     near(Mathf.Pow(0.975f, 10), shrink.transform.localScale.x, 0.001f);
     Assert.True(remove.transform.localScale.x < 1.675f);

@@ -33,6 +33,8 @@ namespace UnityEngine {
 
   public class Renderer : Component {
     public bool enabled = true;
+    // Nothing is drawn here, so no camera sees a renderer; whoever plays the renderer sets this.
+    public bool isVisible;
     public Material[] sharedMaterials = new Material[0];
     [NonSerialized] bool instanced;
     public Material sharedMaterial {
