@@ -296,6 +296,7 @@ public class CheckpointSnapshot {
         // When the chain finishes, the screenshot is replaced by the live player and the roll
         // animation restarts from its beginning.
         var tweenChain = new GoTweenChain(new GoTweenCollectionConfig().onComplete(_ => {
+            subscription.unsubscribe();
             // The player may already be destroyed by the time the chain completes.
             if (!orbot) return;
             orbot.orbotCamera.screenshotQuad.SetActive(false);
@@ -303,7 +304,6 @@ public class CheckpointSnapshot {
             var anim = orbot._ballMeta.actualBall.animation;
             anim.Play("roll");
             anim["roll"].time = 0;
-            subscription.unsubscribe();
             f.completeSuccess(F.unit);
         }));
         tweenChain.autoRemoveOnComplete = true;

@@ -47,7 +47,7 @@ public class ClippingOptimizer : MonoBehaviour
             frames = 0;
             SetClipping(fps);
             sFPS = fps.ToString("f" + Mathf.Clamp(1, 0, 10));
-            color = (fps >= 30) ? Color.green : ((fps > targetFPS) ? Color.red : Color.yellow);
+            color = (fps >= 30) ? Color.green : ((fps > targetFPS) ? Color.yellow : Color.red);
             yield return new WaitForSeconds(frequency);
         }
     }

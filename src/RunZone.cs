@@ -45,9 +45,9 @@ public class RunZone : MonoBehaviour
                     orbot.setRunning(true);
 
                     _robot.animation.Play("toRobot");
-                    // An all-zero quaternion is passed here, and the following Rotate then sets
-                    // the heading to 180 + yRot around y.
-                    other.gameObject.transform.rotation = new Quaternion(0, 0, 0, 0);
+                    // The rotation is reset, and the following Rotate then sets the heading to
+                    // 180 + yRot around y.
+                    other.gameObject.transform.rotation = Quaternion.identity;
                     other.gameObject.transform.Rotate(new Vector3(0, 180 + yRot, 0));
                     // Angular velocity is cleared so the ball does not keep spinning while it is
                     // in robot form.
@@ -103,7 +103,7 @@ public class RunZone : MonoBehaviour
 
             // The heading and angular velocity are forced again every frame, which keeps the robot
             // facing the zone's direction.
-            b1.transform.rotation = new Quaternion(0, 0, 0, 0);
+            b1.transform.rotation = Quaternion.identity;
             b1.transform.Rotate(new Vector3(0, 180 + yRot, 0));
             b1.rigidbody.angularVelocity *= 0;
 

@@ -102,10 +102,10 @@ namespace IOS {
         
         private Action<bool> onAuthentication(Action<bool> callback) {
             return success => {
-                // This runs after both success and failure. The base then queues score
-                // resubmission, and registerValue skips it while the user is not authenticated.
-                onConnection();
                 if (success) {
+                    // Only a successful sign-in counts as a connection: the base then stores the
+                    // login flag and queues score resubmission.
+                    onConnection();
                     Debug.Log(string.Format("Authenticated with iOS game center user {0} (id: {1})",
                               gameCenter.localUser.userName, gameCenter.localUser.id));
                 }

@@ -50,6 +50,8 @@ namespace Menu.Screens {
 		public OrbotSkins(GameObject ballPicker, ScreenBase previous) : base(TITLE, previous) {
 			this.ballPicker=ballPicker;
 			currentRobot=_skinDetails.spinnedRobot;
+			startingRobot=GeneralInfo.activeRobot;
+			startingSkin=GeneralInfo.activeBall[startingRobot];
 		}
 
 		public override void OnEnter() {

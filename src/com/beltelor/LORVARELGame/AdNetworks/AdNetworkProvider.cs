@@ -62,15 +62,14 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
 
 		/// <summary>
 		/// Diagonal in inches from the pixel size and dpi; 6 inches or more counts as a tablet. For
-		/// example, 1536x2048 at 264 dpi is about 9.7 inches. When dpi is 0 the division gives
-		/// infinity.
+		/// example, 1536x2048 at 264 dpi is about 9.7 inches. An unknown dpi (0) counts as a phone.
 		/// </summary>
 		protected static bool isTablet {
 			get {
 				float width = Screen.width / Screen.dpi;
 				float height = Screen.height / Screen.dpi;
 				var screenSize = Mathf.Sqrt(Mathf.Pow(width, 2) + Mathf.Pow(height, 2));
-				return screenSize >= 6f;
+				return Screen.dpi > 0 && screenSize >= 6f;
 			}
 		}
 

@@ -70,8 +70,8 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
 				check: () => UnityAds.canShowAds() && UnityAds.canShow(),
 				show: () => {
 					var promise = new FutureImpl<bool>();
-					// This replaces any promise still pending; that earlier promise is then never
-					// completed.
+					// A promise still pending is completed as not watched before it is replaced.
+					incentivizedVideoWatched.each(f => f.completeSuccess(false));
 					incentivizedVideoWatched = F.some(promise);
 					UnityAds.show(config.applifier.incZoneId, config.applifier.incRewardKey);
 					return promise;
