@@ -62,11 +62,11 @@ public class MenuAnimations : MonoBehaviour {
 		if(currentState == TO_ROBOT){
 			// Reset every frame so the spin from rolling does not leak into the transform
 			// animation.
-			transform.rotation = new Quaternion(0,0,0,0);
+			transform.rotation = Quaternion.identity;
 			if(objToScale.transform.localScale.z > 0.001f)
 				objToScale.transform.localScale -= new Vector3(0,0, Mathf.Min(objToScale.transform.localScale.z-0.001f,0.3f));
 			if(!animation.isPlaying){
-				transform.rotation = new Quaternion(0,0,0,0);
+				transform.rotation = Quaternion.identity;
 				animation.Play("run");
 				currentState = RUNNING;
 				trailObj.renderer.enabled = false;
