@@ -1,141 +1,227 @@
 using System;
+using com.beltelor.TLPLib.Android;
 using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Functional.Matching;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.u3d_gps_bridge;
+using Data;
 using Menu.Popups;
 using Menu.Screens;
 using UnityEngine;
+using Utils;
+using Utils.PersistentStorage;
+using Device = Utils.Device;
 
 namespace Highscores {
-namespace Android {
+/// <summary>
+/// Chooses the Generic backend on a gamestick and the Android backend otherwise, created once on
+/// first access.
+/// </summary>
+public class Highscores {
+    private static IHighscores _instance;
+
+    public static IHighscores Instance {
+        get {
+            IHighscores _service;
+            if (Utils.Device.isGamestick) { _service = _instance ?? (_instance = new Generic.Highscores()); }
+            else { _service = _instance ?? (_instance = new Android.Highscores()); }
+            // Runs on every access to Instance, not only the first, so pending achievements are
+            // retried each time.
+            _service.submitAchievements();
+            return _service;
+        }
+    }
+}
+
+abstract class HighscoresBase : IHighscores {
+    private const string REGISTERED_WITH_SERVICE = "highscores_service_logged_in";
     /// <summary>
-    /// Play Games backend. Achievement and leaderboard names are turned into Play Games ids here,
-    /// and every call is skipped or fails while the client is not connected.
+    /// Milliseconds per second: a time of 12.3456 s is stored as 12346.
     /// </summary>
-    class Highscores : HighscoresBase {
-        private readonly Client client;
-        private string lastShowLeaderboardId;
-        private ShowHighscores lastScreen;
-        
-        public Highscores() {
-            client = new Client();
-            supported = client.supported;
-            // When unsupported, no connection callbacks are attached, so onConnection and the
-            // pending leaderboard reopen never run on this device.
-            if (!supported) {
-                Debug.LogWarning("Play game services client on this device is not available: " + client.serviceStatus);
-            }
-            else {
-                client.callbacks.OnConnected += onConnection;
-                // failed for some reason
-                client.callbacks.OnConnectionFailed += onConnectionFailed;
-                // connect if historically client was connected.
-                if (!client.connected && loginRegistered) {
-                    client.connect();
-                }
-            }
-        }
+    private const int MILLIS = 1000;
 
-        /// <summary>
-        /// Only these names are known; any other achievement name throws, so each new achievement
-        /// needs a case here.
-        /// </summary>
-        private static string achievementToId(string name) {
-            switch (name) {
-                case "com.melvifen.orborun.achievement.mastery_w1": return "CgkIhdedqOYWEAIQDg";
-                case "com.melvifen.orborun.achievement.mastery_w2": return "CgkIhdedqOYWEAIQEA";
-                case "com.melvifen.orborun.achievement.mastery_w3": return "CgkIhdedqOYWEAIQEg";
-                case "com.melvifen.orborun.achievement.die_100_times": return "CgkIhdedqOYWEAIQFA";
-                case "com.melvifen.orborun.achievement.have_robot_2": return "CgkIhdedqOYWEAIQFQ";
-                case "com.melvifen.orborun.achievement.have_robot_3": return "CgkIhdedqOYWEAIQFg";
-                case "com.melvifen.orborun.achievement.3_skins_each": return "CgkIhdedqOYWEAIQFw";
-                case "com.melvifen.orborun.achievement.have_all_skins": return "CgkIhdedqOYWEAIQGA";
-                default: throw new Exception("Unknown android achievement " + name);
-            }
-        }
+    protected readonly PersistentCompleter achievementsCompleter;
 
-        /// <summary>
-        /// Any leaderboard name without a case throws, including world totals for worlds not
-        /// listed.
-        /// </summary>
-        private static string leaderboardToId(string name) {
-            switch (name) {
-                case "com.melvifen.orborun.leaderboard.lb_score": return "CgkIhdedqOYWEAIQAQ";
-                case "com.melvifen.orborun.leaderboard.lb_w0_score": return "CgkIhdedqOYWEAIQAw";
-                case "com.melvifen.orborun.leaderboard.lb_w1_score": return "CgkIhdedqOYWEAIQBQ";
-                case "com.melvifen.orborun.leaderboard.lb_w2_score": return "CgkIhdedqOYWEAIQBw";
-                case "com.melvifen.orborun.leaderboard.lb_w3_score": return "CgkIhdedqOYWEAIQCQ";
-                default: throw new Exception("Unknown android leaderboard " + name);
-            }
-        }
+    protected abstract void completeAchievement(PersistentCompleter completer, string achievementId);
 
-        public override void connect() {
-            client.connect();
-        }
+    protected HighscoresBase() {
+        // completeAchievement is bound before the subclass constructor body runs, so subclass
+        // fields it uses are not set yet at this point.
+        achievementsCompleter = new PersistentCompleter("achievements", completeAchievement);
+    }
 
-        protected override void registerValue(string name, int value) {
-            if (client.connected) {
-                client.submitScore(leaderboardToId(name), value); }
-            else {
-                logClientNotConnected(string.Format("submit score {0} for leaderboard {1}", value, name)); 
-            }
-        }
-        
-        protected override void completeAchievement(Utils.PersistentStorage.PersistentCompleter completer, string achievementId) {
-            var id = achievementToId(achievementId);
-            if (client.connected) {
-                Debug.Log(string.Format("Unlocking achievement {0} (id: {1})", achievementId, id));
-                client.unlockAchievement(id);
-                // Marked complete as soon as the unlock call returns, without waiting for a result
-                // from the service.
-                completer.completed(achievementId);
-            }
-            else {
-                logClientNotConnected(string.Format("complete achievement {0}", achievementId));
-                // The failure goes to the completer so the achievement is not recorded as done.
-                completer.completionFailed(achievementId);
-            }
-        }
+    public bool supported { get; protected set; }
 
-        protected override bool showAchievementsImpl() {
-            return client.showAchievements();
+    public void showLeaderboard(ShowHighscores screen, Kind kind) {
+        // Leaves the screen only when the platform reports the show request as handled.
+        if (showLeaderboard(screen, getLeaderboardName(kind))) {
+            screen.goBack(1.0f);
         }
+    }
 
-        protected override bool showLeaderboard(ShowHighscores screen, string name) {
-            lastScreen = screen;
-            var id = leaderboardToId(name);
-            Debug.Log(string.Format("Requested to show leaderboard {0} (id: {1})", name, id));
-            var success = client.showLeaderboard(id);
-            // The id is kept only when the show call fails, so onConnection can open it once a
-            // connection comes up.
-            if (!success) { lastShowLeaderboardId = id; }
-            // Always true, so the caller leaves the screen even when the leaderboard could not be
-            // shown yet.
-            return true;
-        }
+    public void showAchievements() {
+        showAchievementsImpl();
+    }
 
-        protected override void onConnection() {
-            // Base handling runs first, so the login flag and score resubmission are queued before
-            // the leaderboard opens.
-            base.onConnection();
-            if (lastShowLeaderboardId != null) {
-                  Debug.Log(string.Format("Opening leaderboard id[{0}] on successfull connection.", 
-                                                lastShowLeaderboardId));
-                  client.showLeaderboard(lastShowLeaderboardId);
-                  // Cleared so later reconnections do not open the same leaderboard again.
-                  lastShowLeaderboardId = null;
-            }
-        }
-        
-        private void onConnectionFailed(int statusCode) {
-            // Only a screen that asked for a leaderboard gets the message; the reference is never
-            // cleared, so a later failure still writes to the last such screen.
-            if (lastScreen == null) return;
-            lastScreen.centeredText.text = "Connection to Google Play failed :(";
-        }
+    public void submitAchievements() {
+        achievementsCompleter.startCompletion();
+    }
 
-        private static void logClientNotConnected(string msg) {
-            Debug.Log(string.Format("Cannot {0} because play game services client are not connected.", msg));
+    protected abstract bool showAchievementsImpl();
+
+    public void achieve(Achievement achievement) {
+        Debug.Log("Achievement achieved: " + achievement);
+        achievementsCompleter.add(achievement.id);
+    }
+
+    protected abstract bool showLeaderboard(ShowHighscores screen, string name);
+
+    protected virtual void onConnection() {
+        Debug.Log("Connected to highscores service.");
+        // Writing the flag uses PlayerPrefs, which Unity allows only on the main thread, and
+        // connection callbacks may arrive elsewhere.
+        Loom.QueueOnMainThread(() => {
+            loginRegistered = true;
+            registerAllLeaderboards();
+        });
+    }
+
+    /// <summary>
+    /// Stored as 0 or 1; a missing key reads as false. Each set saves right away so the flag
+    /// survives a crash.
+    /// </summary>
+    public bool loginRegistered {
+        get {
+            var loginRegisteredVal = PlayerPrefs.GetInt(REGISTERED_WITH_SERVICE, 0);
+            return loginRegisteredVal == 1;
+        }
+        private set {
+            var loginRegisteredVal = value ? 1 : 0;
+            Debug.Log("HighscoresBase#loginRegistered := " + loginRegisteredVal);
+            PlayerPrefsExts.SetIntAndSave(REGISTERED_WITH_SERVICE, loginRegisteredVal);
+        }
+    }
+
+    private void registerAllLeaderboards() {
+        // Pushes the totals for worlds 0 through 6, then the overall total.
+        for (int world = 0; world < 7; world++) {
+            var leaderboardName = getLeaderboardName(world);
+            var value = worldValue(world);
+            registerValue(leaderboardName, value);
+        }
+        registerValue(getLeaderboardName(), globalValue());
+    }
+
+    protected abstract void registerValue(string name, int value);
+
+    public abstract void connect();
+    
+    public RegisterResult register(GameMode gm, int score, float time) {
+        var scoreLb = getLeaderboardName(gm, ScoreKind.Score);
+        var timeLb = getLeaderboardName(gm, ScoreKind.Time);
+        var globalLb = getLeaderboardName();
+
+        var scoreBeaten = updateLocalValue(scoreLb, score);
+        var millis = Mathf.RoundToInt(time * MILLIS);
+        var timeBeaten = updateLocalValue(timeLb, millis);
+        // One save after both best values are set.
+        PlayerPrefs.Save();
+
+        // World totals come only from level modes; endless scores never count toward world or
+        // overall totals.
+        F.opt(gm as LevelGameMode).each(lgm => {
+            var worldLb = getLeaderboardName(lgm.world);
+            registerValue(worldLb, worldValue(lgm.world));
+        });
+        // We still want to refresh enpoints, even if value didn't change since we're making
+        // a different call than when we just finished the game.
+        registerValue(globalLb, globalValue());
+        return new RegisterResult(scoreBeaten, timeBeaten);
+    }
+
+    private bool updateLocalValue(LeaderboardName lb, int value) {
+        var oldValue = getLocalValue(lb);
+        // Equal values are not better. For time, lower wins.
+        var better = isBetter(lb.kind, oldValue, value);
+        var bestValue = better ? value : oldValue;
+        // When the new value is not better, the old best is written back unchanged.
+        PlayerPrefs.SetInt(lb.name, bestValue);
+        return better;
+    }
+
+    private static bool isBetter(ScoreKind kind, int oldValue, int newValue) {
+        switch (kind) {
+            case ScoreKind.Score: return newValue > oldValue;
+            case ScoreKind.Time: return newValue < oldValue;
+            default: throw new Exception("Unhandled score kind: " + kind);
+        }
+    }
+
+    internal static int getLocalValue(LeaderboardName lb) {
+        return PlayerPrefs.GetInt(lb.name, defaultValue(lb.kind));
+    }
+
+    /**
+     * Get sum of all scores in the world.
+     * */
+    private static int worldValue(int world) {
+        var c = LevelInfo.getLevelCount(world);
+        var sum = 0;
+        // Levels are numbered from 1 to the level count; an unplayed level adds 0.
+        for (var level = 1; level <= c; level++)
+            sum += PlayerPrefs.GetInt(
+                getLeaderboardName(new LevelGameMode(world, level), ScoreKind.Score).name,
+                defaultValue(ScoreKind.Score)
+            ); 
+        return sum;
+    }
+
+    private static int globalValue() {
+        var sum = 0;
+        for (int world = 0; world < 7; world++)
+            sum += worldValue(world);
+        return sum;
+    }
+
+    public class LeaderboardName {
+        public readonly string name;
+        public readonly ScoreKind kind;
+
+        public LeaderboardName(string name, ScoreKind kind) {
+            this.name = name;
+            this.kind = kind;
+        }
+    }
+
+    private static string getLeaderboardName(Kind kind) {
+        return Match.match(kind).returning<string>()
+            .when<Kind.Global>(_ => getLeaderboardName())
+            .when<Kind.World>(kw => getLeaderboardName(kw.world))
+            .get();
+    }
+
+    private static string getLeaderboardName() { return "com.melvifen.orborun.leaderboard.lb_score"; }
+    /// <summary>
+    /// World 3 gives "com.melvifen.orborun.leaderboard.lb_w3_score".
+    /// </summary>
+    private static string getLeaderboardName(int world) { return "com.melvifen.orborun.leaderboard.lb_w" + world + "_score"; }
+    private static LeaderboardName getLeaderboardName(GameMode gm, ScoreKind kind) {
+        return new LeaderboardName(
+                Match.match(gm)
+                   .returning<string>()
+                   .when<LevelGameMode>(lgm => "lb_w" + lgm.world + "_l" + lgm.level + "_" + kind.ToString().ToLowerInvariant())
+                   .when<EndlessGameMode>(egm => "lb_endless_" + kind.ToString().ToLowerInvariant())
+                   .get(),
+                kind
+            );
+    }
+
+    private static int defaultValue(ScoreKind kind) {
+        switch (kind) {
+            case ScoreKind.Score: return 0;
+            // The largest int is used, so the first recorded time always counts as better.
+            case ScoreKind.Time: return int.MaxValue;
+            default: throw new Exception("Unknown score kind " + kind);
         }
     }
 }
