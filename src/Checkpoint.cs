@@ -17,7 +17,7 @@ public class Checkpoint : MonoBehaviour {
   /// One slot per player index, so playerIndex must be in 0..3; the array is static and outlives
   /// any single checkpoint.
   /// </summary>
-  static readonly CheckpointSnapshot[] snapshots = new CheckpointSnapshot[4];
+  static readonly CheckpointSnapshot[] snapshots = new CheckpointSnapshot[GeneralInfo.MAX_PLAYERS];
 
   [SerializeField]
   private ParticleSystem particles;
@@ -105,7 +105,7 @@ public class Checkpoint : MonoBehaviour {
   }
 
   void OnTriggerEnter(Collider otherCollider) {
-    if (otherCollider.tag != "veik") return;
+    if (otherCollider.tag != GeneralInfo.TAG_PLAYER) return;
     var orbot = otherCollider.GetComponent<InGameHandling>();
     passParticles.Stop();
     passParticles.Play();

@@ -9,7 +9,7 @@ public abstract class CoinBase : MonoBehaviour {
 
 	private void OnTriggerEnter(Collider other)
 	{
-		if(other.gameObject.CompareTag("veik"))
+		if(other.gameObject.CompareTag(GeneralInfo.TAG_PLAYER))
 		{
             // Collecting and spawning the drop come before destroying or hiding the coin.
             uponCollection();

@@ -5,7 +5,7 @@ public class EndColider : MonoBehaviour
   void OnTriggerEnter(Collider other)
   {
     // Only the player object tagged "veik" can win; other colliders entering are ignored.
-    if (!other.gameObject.CompareTag("veik")) return;
+    if (!other.gameObject.CompareTag(GeneralInfo.TAG_PLAYER)) return;
     var veikejas = other.GetComponent<Orbot.InGameHandling>();
     veikejas.doWin();
   }

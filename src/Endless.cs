@@ -20,7 +20,7 @@ public class Endless : MonoBehaviour
     /// Skybox per level: index 0 loads "gridas1", index 3 loads "gridas4".
     /// </summary>
     public static readonly Material[] skyboxes = 
-      F.arrayFill(4, level => 
+      F.arrayFill(GeneralInfo.SKYBOX_COUNT, level => 
         Resources.Load<Material>("gridas" + (level + 1)));
     public readonly GameObject[] world1Prefabs, world2Prefabs, world3Prefabs, allPrefabs;
     public readonly GameObject gates;
@@ -46,7 +46,7 @@ public class Endless : MonoBehaviour
           level == 1 ? world1Prefabs 
         : level == 2 ? world2Prefabs
         : level == 3 ? world3Prefabs
-        : level == 4 ? allPrefabs
+        : level == MAX_LEVEL ? allPrefabs
         : F.throws<GameObject[]>(new ArgumentException("1 <= level (" + level + ") <= 4"));
     }
   }
@@ -92,7 +92,7 @@ public class Endless : MonoBehaviour
 
   void OnTriggerEnter(Collider other) {
     // The skybox only changes when the ball passes a gate, not when the level counter rises.
-    if (other.CompareTag("EndlessGate")) refreshGrid();
+    if (other.CompareTag(GeneralInfo.TAG_ENDLESS_GATE)) refreshGrid();
   }
 
   void teleport() {

@@ -5,7 +5,7 @@ public class FallOnColide : MonoBehaviour
   void OnTriggerEnter(Collider other)
   {
     // Only the player tagged "veik" is made to fall.
-    if (!other.gameObject.CompareTag("veik")) return;
+    if (!other.gameObject.CompareTag(GeneralInfo.TAG_PLAYER)) return;
     other.GetComponent<Orbot.InGameHandling>().fall();
   }
 }

@@ -261,7 +261,7 @@ public static class GeneralInfo {
 
     // Re-unlocking on every start is harmless because unlocking only writes 1. Level 1 of worlds 0
     // to 6 and worlds 0 to 2 are always open.
-    for (var i = 0; i <= 6; i++)
+    for (var i = 0; i <= BONUS_WORLD_INDEX; i++)
       unlockLevel(i, 1);
     for (var i = 0; i <= 2; i++)
       unlockWorld(i);

@@ -9,7 +9,7 @@ public class LiftUp : MonoBehaviour {
 	void OnTriggerEnter(Collider other) {
 		// A 2 second cooldown stops repeated launches while the player still touches the pad.
 		if (timeout > 0) return;
-		if (other.gameObject.CompareTag("veik")) {
+		if (other.gameObject.CompareTag(GeneralInfo.TAG_PLAYER)) {
 			var veikGO = other.gameObject;
 			var veikBody = veikGO.transform.rigidbody;
 			// Replaces the velocity rather than adding to it, so each launch has the same

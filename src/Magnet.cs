@@ -5,7 +5,7 @@ public class Magnet : MonoBehaviour {
 	}
 
 	void OnTriggerEnter(Collider other) {
-		if(other.CompareTag("veik")) {
+		if(other.CompareTag(GeneralInfo.TAG_PLAYER)) {
 			// Each pickup adds 10 to the player's remaining magnet power before this object is
 			// removed.
 			other.GetComponentInChildren<DragCoins>().powerLeft += 10;

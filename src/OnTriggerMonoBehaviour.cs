@@ -29,7 +29,7 @@ public abstract class OnTriggerMonoBehaviour : MonoBehaviour {
 		}
 	}
 
-	public string triggeredByTag = "veik";
+	public string triggeredByTag = GeneralInfo.TAG_PLAYER;
 	public Target[] targets;
 
 	public void OnTriggerEnter(Collider triggerCollider) {

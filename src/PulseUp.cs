@@ -32,7 +32,7 @@ public class PulseUp : MonoBehaviour {
     }
 
     private void OnTriggerEnter(Collider other) {
-        if(other.gameObject.CompareTag("veik") && !itsOn) {
+        if(other.gameObject.CompareTag(GeneralInfo.TAG_PLAYER) && !itsOn) {
             itsOn = true;
         }
     }

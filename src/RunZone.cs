@@ -26,7 +26,7 @@ public class RunZone : MonoBehaviour
     public float yRot = 0;
 
     private void OnTriggerEnter(Collider other) {
-        if (other.gameObject.CompareTag("veik"))
+        if (other.gameObject.CompareTag(GeneralInfo.TAG_PLAYER))
         {
             // When the flag is set, only a ball moving toward negative z triggers the zone.
             if ((conditionVelZNegative && other.gameObject.rigidbody.velocity.z < 0) || !conditionVelZNegative)
@@ -71,7 +71,7 @@ public class RunZone : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.gameObject.CompareTag("veik") && inside)
+        if (other.gameObject.CompareTag(GeneralInfo.TAG_PLAYER) && inside)
         {
             goBall();
         }

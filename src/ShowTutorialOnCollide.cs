@@ -12,7 +12,7 @@ public class ShowTutorialOnCollide : MonoBehaviour {
     {
         // Each tutorial is shown at most once. It is marked as passed and its trigger object is
         // destroyed.
-        if (other.gameObject.CompareTag("veik") && !GeneralInfo.tutIsPassed(tutorNumber))
+        if (other.gameObject.CompareTag(GeneralInfo.TAG_PLAYER) && !GeneralInfo.tutIsPassed(tutorNumber))
         {
             ((Menu.Screens.LevelRun) Menu.MenuBehaviour.menu.screen).showTutorial(tutorNumber);
             GeneralInfo.passTutor(tutorNumber);

@@ -11,7 +11,7 @@ namespace Data
         /// </summary>
         public static int getLevelCount(int world)
         {
-            return 15;
+            return GeneralInfo.LEVEL_PER_WORLD_COUNT;
         }
     }
 }

@@ -104,7 +104,7 @@ abstract class HighscoresBase : IHighscores {
 
     private void registerAllLeaderboards() {
         // Pushes the totals for worlds 0 through 6, then the overall total.
-        for (int world = 0; world < 7; world++) {
+        for (int world = 0; world < LevelInfo.worlds; world++) {
             var leaderboardName = getLeaderboardName(world);
             var value = worldValue(world);
             registerValue(leaderboardName, value);
@@ -178,7 +178,7 @@ abstract class HighscoresBase : IHighscores {
 
     private static int globalValue() {
         var sum = 0;
-        for (int world = 0; world < 7; world++)
+        for (int world = 0; world < LevelInfo.worlds; world++)
             sum += worldValue(world);
         return sum;
     }

@@ -219,7 +219,7 @@ namespace Orbot {
             go.setLayerRecursively(playerLayer);
             // Keeps the effect glued to the ball each frame until it is destroyed.
             go.everyFrame(() => go.transform.position = t.position);
-            go.tag = "World";
+            go.tag = GeneralInfo.TAG_WORLD;
             Destroy(go, destroyAfter);
         }
 
@@ -384,7 +384,7 @@ namespace Orbot {
                     // Forward force is the last horizontal move normalised to length 18.5; a zero
                     // move leaves it zero and skips the division.
                     if (MP.oldForce.magnitude != 0)
-                        MP.oldForce *= 18.5f / MP.oldForce.magnitude;
+                        MP.oldForce *= power / MP.oldForce.magnitude;
                     MP.oldPosition = ball.transform.position;
                     ball.rigidbody.AddForce(MP.oldForce * 52.5f * Time.deltaTime * ((MP.zMult - 1) / 2 + 1));
                 }

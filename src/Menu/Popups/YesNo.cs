@@ -64,7 +64,7 @@ namespace Menu.Popups
 			// The no button sits left of centre and the yes button right of it, separated by a gap
 			// of 0.015 of the screen height on each side.
 			noTexture = popupButtonTexture("no", new Rect(
-				Screen.width / 2 - Screen.height * 0.015f - Screen.height * 23.5f / 139f, popupButtonY, popupButtonWidth, popupButtonHeight
+				Screen.width / 2 - Screen.height * 0.015f - popupButtonWidth, popupButtonY, popupButtonWidth, popupButtonHeight
 			));
 			yesTexture = popupButtonTexture("yes", new Rect(
 				Screen.width / 2 + Screen.height * 0.015f, popupButtonY, popupButtonWidth, popupButtonHeight

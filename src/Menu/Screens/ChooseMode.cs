@@ -16,7 +16,7 @@ namespace Menu.Screens
 			base.OnGUI();
 			if (GUI.Button(rpRect(0.1f, 0.45f, 0.1f, 0.9f), "Campaign"))
 			   menu.screen = new WorldSelection(this, 1);
-			if (GUI.Button(rpRect(0.55f, 0.9f, 0.1f, 0.9f), "Challenge"))
+			if (GUI.Button(rpRect(0.55f, 0.9f, 0.1f, 0.9f), GeneralInfo.LABEL_ENDLESS))
 				menu.screen = new EndlessMenuScreen(this);
 		}
 	}

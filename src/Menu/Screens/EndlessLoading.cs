@@ -28,9 +28,9 @@ namespace Menu.Screens
             // Additive loads finish on the next frame, so their objects can only be found by tag
             // then.
             ASync.NextFrame(() => {
-                GameObject[] roots1 = GameObject.FindGameObjectsWithTag("platformRoot");
-                GameObject[] roots2 = GameObject.FindGameObjectsWithTag("platformRootw2");
-                GameObject[] roots3 = GameObject.FindGameObjectsWithTag("platformRootw3");
+                GameObject[] roots1 = GameObject.FindGameObjectsWithTag(GeneralInfo.TAG_ENDLESS_W1);
+                GameObject[] roots2 = GameObject.FindGameObjectsWithTag(GeneralInfo.TAG_ENDLESS_W2);
+                GameObject[] roots3 = GameObject.FindGameObjectsWithTag(GeneralInfo.TAG_ENDLESS_W3);
 
                 foreach(GameObject[] roots in new[] {roots1, roots2, roots3})
                 foreach (GameObject root in roots)

@@ -55,7 +55,7 @@ namespace Menu.Screens {
             repositionButtons();
             // Pays 250 coins per click; the follow flag set just before keeps the same network
             // from paying twice.
-            GeneralInfo.totalCoins += 250;
+            GeneralInfo.totalCoins += GeneralInfo.COINS_FOR_FOLLOWING;
             // Closes the popup once every network is followed, since only the back button would
             // remain.
             if (!GeneralInfo.hasUnfollowedNetwork) goBack();

@@ -56,7 +56,7 @@ namespace Menu.Screens {
         /// here does not load it twice.
         /// </summary>
         public static void ensureInitialAssetsAreCreated() {
-            var world = GameObject.FindGameObjectWithTag("World");
+            var world = GameObject.FindGameObjectWithTag(GeneralInfo.TAG_WORLD);
             if (world == null) {
                 Application.LoadLevelAdditive("initial");
             }

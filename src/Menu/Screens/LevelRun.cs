@@ -65,7 +65,7 @@ namespace Menu.Screens {
             $"pc_controls/multiplayer_controls_p{player + 1}_{players}players{(active ? "_active" : string.Empty)}");
         // Builds hint rectangles for every player count from 1 to 4 and every player, on desktop
         // only, so lookups in drawDesktopControls need desktop and a player count of at most 4.
-        for (var totalPlayers = 1; totalPlayers <= 4; totalPlayers++) {
+        for (var totalPlayers = 1; totalPlayers <= GeneralInfo.MAX_PLAYERS; totalPlayers++) {
           for (var player = 0; player < totalPlayers; player++) {
             var playerScreenRect = Utils.Controls.playerScreenRect(player, totalPlayers);
             // With four players the hints shrink to 0.55 scale, so 256 becomes 140.8 pixels and

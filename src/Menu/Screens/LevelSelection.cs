@@ -19,9 +19,9 @@ namespace Menu.Screens {
     /// Levels are indexed from 1 to 15, so index 0 is left empty; these arrays only hold level
     /// counts of up to 15.
     /// </summary>
-    private readonly int[] cachedStars = new int[16];
-    private readonly bool[] levelsUnlocked = new bool[16];
-    private readonly bool[] levelsPlayed = new bool[16];
+    private readonly int[] cachedStars = new int[GeneralInfo.LEVEL_PER_WORLD_COUNT + 1];
+    private readonly bool[] levelsUnlocked = new bool[GeneralInfo.LEVEL_PER_WORLD_COUNT + 1];
+    private readonly bool[] levelsPlayed = new bool[GeneralInfo.LEVEL_PER_WORLD_COUNT + 1];
     private int gsSelectedLevel = 1;
     private static readonly Texture[] completedTextures = new Texture[4];
     private static Texture completeLocked, completeUnlock, lvlSelect, newIndicator;
@@ -112,7 +112,7 @@ namespace Menu.Screens {
     private void createLevels() {
       // When level 15 is unlocked, no locked level is left to mark for unlocking, so locked
       // drawing starts as already done.
-      if (levelsUnlocked[15])
+      if (levelsUnlocked[GeneralInfo.LEVEL_PER_WORLD_COUNT])
         lockedPainted = true;
       var rect = new Rect(0, MenuAssets.Instance.lvlFH * 1.9f, MenuAssets.Instance.lvlFW, MenuAssets.Instance.lvlFH);
       var shapeX = Screen.width / 2 - MenuAssets.Instance.spacing - 2.75f * MenuAssets.Instance.lvlFW;
@@ -128,7 +128,7 @@ namespace Menu.Screens {
             lockedLvl = j;
           drawLevelButton(rect, j, true);
           // The check against gsSelectedLevel + 15 can only match levels past 15.
-          if (gsSelectedLevel == j || (gsSelectedLevel > 0 && gsSelectedLevel + 15 == j))
+          if (gsSelectedLevel == j || (gsSelectedLevel > 0 && gsSelectedLevel + GeneralInfo.LEVEL_PER_WORLD_COUNT == j))
             drawSelectedLevel(rect);
           if (isLevelNew(j))
             drawNewIndicator(rect);
@@ -208,14 +208,14 @@ namespace Menu.Screens {
       if (Utils.Controls.genericRightPressed) newPos++;
       if (Utils.Controls.genericUpPressed) newPos -= 5;
       if (Utils.Controls.genericDownPressed) newPos += 5;
-      newPos %= 15;
-      if (newPos < 0) newPos += 15;
+      newPos %= GeneralInfo.LEVEL_PER_WORLD_COUNT;
+      if (newPos < 0) newPos += GeneralInfo.LEVEL_PER_WORLD_COUNT;
       gsSelectedLevel = newPos + 1;
     }
 
     public void nextWorldUnlocked() {
       string message;
-      if (world == 6)
+      if (world == GeneralInfo.BONUS_WORLD_INDEX)
         message = $"Congratulations!\n\nYou have finished {GeneralInfo.getWorldName(world)} world!";
       else
         message = $"Congratulations! You have completed {GeneralInfo.getWorldName(world)} world. Now try {GeneralInfo.getWorldName(world + 1)} world!";

@@ -50,7 +50,7 @@ namespace Menu.Screens {
         com.beltelor.TLPLib.Utilities.RectUtils.percent(0, 0, 1, 1),
         Match.match(gameMode).returning<string>()
         .when<LevelGameMode>(lgm => GeneralInfo.getWorldName(lgm.world) + " Level " + lgm.level)
-        .when<EndlessGameMode>(_ => "Challenge").get(), pausedStyle, Color.black
+        .when<EndlessGameMode>(_ => GeneralInfo.LABEL_ENDLESS).get(), pausedStyle, Color.black
       );
 
       // Switches every half second, so the prompt blinks once per second using real time that

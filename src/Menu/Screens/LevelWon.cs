@@ -133,7 +133,7 @@ namespace Menu.Screens {
 			if(Mathf.FloorToInt(Time.time*2)%2 == 0) {
 				// The x offset shrinks from 5.5*push to 0 as time passes, so the text slides in
 				// from the right and then stays put.
-				if(bonusCoinsAwarded) { OGUI.DrawOutline(new Rect(Screen.width/leftDiv+Mathf.Max(0, 5.5f-(Time.realtimeSinceStartup-loadedTime)*textShiftSpeed)*push, Screen.height/3.3f+Screen.height*0.5f, Screen.width/2.2f, Screen.height/20), $"{300} coins awarded!", centerStyleMin, Color.black); }
+				if(bonusCoinsAwarded) { OGUI.DrawOutline(new Rect(Screen.width/leftDiv+Mathf.Max(0, 5.5f-(Time.realtimeSinceStartup-loadedTime)*textShiftSpeed)*push, Screen.height/3.3f+Screen.height*0.5f, Screen.width/2.2f, Screen.height/20), $"{GeneralInfo.COINS_FOR_ZETIUM} coins awarded!", centerStyleMin, Color.black); }
 				if(highscoreResult.isBetterTime) {
 					if(tBestTime==null) { tBestTime=Resources.Load("bestTime") as Texture; }
 					GUI.DrawTexture(new Rect(Screen.width/(leftDiv*0.55f), Screen.height/3.5f+Screen.height*3f/15f, Screen.height*0.15f, Screen.height*0.15f), tBestTime);
@@ -172,8 +172,8 @@ namespace Menu.Screens {
 
 		void doNext() {
 			// Level 15 closes a world. Past 15, nothing happens.
-			if(lgm.level <= 15) {
-				if(lgm.level==15) { //Oh noes we just finnished an world, let's update the unlocked world!
+			if(lgm.level <= GeneralInfo.LEVEL_PER_WORLD_COUNT) {
+				if(lgm.level==GeneralInfo.LEVEL_PER_WORLD_COUNT) { //Oh noes we just finnished an world, let's update the unlocked world!
 					GeneralInfo.selectedWorld++;
 					((LevelSelection)previous).nextWorldUnlocked();
 				} else {

@@ -26,7 +26,7 @@ namespace Menu.Screens {
 			base.OnEnter();
 			// Only objects with these tags are removed. Anything else from the previous scene
 			// stays.
-			foreach(var a in new[] { "World", "veik", "Lights" }.SelectMany(tag => GameObject.FindGameObjectsWithTag(tag))) {
+			foreach(var a in new[] { GeneralInfo.TAG_WORLD, GeneralInfo.TAG_PLAYER, GeneralInfo.TAG_LIGHTS }.SelectMany(tag => GameObject.FindGameObjectsWithTag(tag))) {
 				UnityEngine.Object.Destroy(a);
 			}
 			// Deferring by a frame lets OnGUI draw loadingTexture once before the blocking work

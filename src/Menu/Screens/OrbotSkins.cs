@@ -23,7 +23,7 @@ namespace Menu.Screens {
 		/// that number unlocked.
 		/// </summary>
 		public static readonly Dictionary<int, Achievement> skinAchievements = new Dictionary<int, Achievement> {
-			{3, Achievement.Purchase2SkinsEach}, {9, Achievement.PurchaseEverySkin}
+			{3, Achievement.Purchase2SkinsEach}, {Robots.skins, Achievement.PurchaseEverySkin}
 		};
 
 		public static readonly Lazy<Texture> _teleportTexture=F.lazy(() => Resources.Load<Texture>("teleportIconOrbots")); //Global, enought for one instancce.
@@ -196,7 +196,7 @@ namespace Menu.Screens {
 			if(Controls.genericRightPressed) {
 				// Moves on the 3x3 grid: right or left steps by 1 between 1 and 9, down or up
 				// steps by 3, e.g. skin 5 down gives 8. The rows do not wrap at their edges.
-				if(_skinDetails.spinnedBall[_skinDetails.spinnedRobot]<9) {
+				if(_skinDetails.spinnedBall[_skinDetails.spinnedRobot]<Robots.skins) {
 					_skinDetails.gsSelectSkin=_skinDetails.spinnedBall[_skinDetails.spinnedRobot]+1;
 				}
 			} else if(Controls.genericLeftPressed) {
@@ -217,7 +217,7 @@ namespace Menu.Screens {
 		void handleGamestickButtons() {
 			if(Controls.btnRightShoulder) { //                    R1
 				// Robot selection is limited to 1 through 3.
-				if(_skinDetails.spinnedRobot<3) {
+				if(_skinDetails.spinnedRobot<Robots.count) {
 					_skinDetails.gsSelectRobot=_skinDetails.spinnedRobot+1;
 				}
 			} else if(Controls.btnLeftShoulder) { //                    L1

@@ -47,7 +47,7 @@ namespace Menu.Screens {
             // Picks one of four light sets: worlds 0-5 cycle through 1, 2, 3 (for example world 4
             // gives 2), and world 6 and up always use 4. The same index selects the grid skybox
             // material.
-            var lightIdx = world >= 6 ? 4 : (world % 3) + 1;
+            var lightIdx = world >= GeneralInfo.BONUS_WORLD_INDEX ? 4 : (world % 3) + 1;
             UnityEngine.Object.Instantiate(Resources.Load("Lights/lights" + lightIdx));
 
             return Resources.Load<Material>("gridas" + lightIdx);
@@ -72,7 +72,7 @@ namespace Menu.Screens {
             var skyboxMaterial = createSurroundings(world);
             var worlds = new GameObject[players];
 
-            var world_ = GameObject.FindGameObjectWithTag("World");
+            var world_ = GameObject.FindGameObjectWithTag(GeneralInfo.TAG_WORLD);
             // Setup cannot continue without the tagged World object, so it fails immediately.
             if (!world_) {
                 throw new com.beltelor.TLPLib.IllegalStateException("Cannot find world by tag World");

@@ -33,7 +33,7 @@ namespace Menu.Screens {
                 // The buttons are centred at quarters of the width. At 1920 wide the centres are
                 // 480, 960 and 1440, and each 256px button starts 128px left of its centre.
                 var x = xOffset * (i + 1) - 128;
-                var tex = string.Format("buttons/btn_multiplayer_{0}p", i + 2);
+                var tex = string.Format("buttons/btn_multiplayer_{0}p", i + minPlayers);
                 playerBtns[i] =
                     new TextureDetails(
                         new Rect(x, y, 256, 256),

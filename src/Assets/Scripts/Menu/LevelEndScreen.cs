@@ -58,7 +58,7 @@ namespace Assets.Scripts.Menu
       cam.cullingMask |= 1 << 10;
 
       endScreenRoot = (GameObject)Object.Instantiate(Resources.Load("platform"), Camera.main.transform.position, Quaternion.identity);
-      endScreenRoot.tag = "World";
+      endScreenRoot.tag = GeneralInfo.TAG_WORLD;
       // Parenting to the camera keeps the platform at a fixed spot in view, whatever the camera
       // does.
       endScreenRoot.transform.parent = Camera.main.transform;
