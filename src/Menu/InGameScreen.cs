@@ -161,7 +161,7 @@ namespace Menu {
         protected void doRetry() {
             // The retry is logged before the reload replaces this screen. LevelStart gets the same
             // previous screen, so backing out after a retry still returns there.
-            Analytics.instance.@get.design.levelRetryClicked(new Analytics.Data.Level(gameMode));
+            Analytics.instance.get.design.levelRetryClicked(new Analytics.Data.Level(gameMode));
             menu.screen = Match.match(gameMode).returning<Loading>()
                 .when<LevelGameMode>(lgm => new RegularLoading(
                     menu,

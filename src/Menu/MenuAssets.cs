@@ -1,4 +1,3 @@
-using System.Runtime.InteropServices;
 using UnityEngine;
 
 namespace Menu
@@ -32,7 +31,7 @@ namespace Menu
       centeredStyle.fontSize = Mathf.RoundToInt(fontSize * 1.4f);
 
       storeTextStyle = getFontStyle(TextAnchor.LowerCenter);
-      storeTextStyle.fontSize = Mathf.RoundToInt(fontSize);
+      storeTextStyle.fontSize = fontSize;
       
       creditsTextStyle = getFontStyle(TextAnchor.UpperCenter);
       smallFont = getFontStyle();
@@ -79,7 +78,7 @@ namespace Menu
 
     public Rect textRect { get { return new Rect(Screen.width / 2 - worldWidth / 2, lvlFH * 1.15f, worldWidth, lvlFH * 0.4f); } }
 
-    public GUIStyle getFontStyle([Optional, DefaultParameterValue(TextAnchor.MiddleCenter)] TextAnchor alignment)
+    public GUIStyle getFontStyle(TextAnchor alignment = TextAnchor.MiddleCenter)
     {
       // Every state is white, so the text never changes color on hover, focus or press.
       return new GUIStyle { alignment = alignment, font = font, normal = { textColor = Color.white }, hover = { textColor = Color.white }, focused = { textColor = Color.white }, active = { textColor = Color.white } };

@@ -406,8 +406,7 @@ namespace Orbot {
                     if (MP.lastInd > 9) MP.lastInd = 0;
                 }
             }
-            var gameModePlayers = levelRun.gameMode.players;
-            if ((bool) Controls.moveRight(playerIndex,gameModePlayers) || (playerIndex == 0 && angle > 0)) {
+            if (Controls.moveRight(playerIndex, levelRun.gameMode.players) || (playerIndex == 0 && angle > 0)) {
                 if (!GeneralInfo.useTiltControls || Device.gamepad) {
                     var mult = Controls.analogX != 0 ? Controls.analogX : 1;
                     ball.transform.rigidbody.AddForce(new Vector3(MP.oldForce.z / 2, 0, -MP.oldForce.x / 2) * 1.2f * (1f + ball.rigidbody.velocity.magnitude / 60) * Mathf.Abs(mult));
@@ -428,7 +427,7 @@ namespace Orbot {
                     MP.cameraAngle = -20 * plusM;
                 }
             }
-            else if ((bool) Controls.moveLeft(playerIndex, levelRun.gameMode.players) || (playerIndex == 0 && angle < 0)) {
+            else if (Controls.moveLeft(playerIndex, levelRun.gameMode.players) || (playerIndex == 0 && angle < 0)) {
                 if (!GeneralInfo.useTiltControls || Device.gamepad) {
                     var mult = Controls.analogX != 0 ? Controls.analogX : 1;
                     ball.transform.rigidbody.AddForce(new Vector3(-MP.oldForce.z / 2, 0, MP.oldForce.x / 2) * 1.2f * (1f + ball.rigidbody.velocity.magnitude / 60) * Mathf.Abs(mult));

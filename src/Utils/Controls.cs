@@ -45,14 +45,14 @@ public static class Controls
                     case 2:
                         return new Rect(0.5f * player, 0, 0.5f, 1);
             case 3:
-                return new Rect(((float)1 / 3) * player, 0, (float)1 / 3, 1);
+                return new Rect((1f / 3) * player, 0, 1f / 3, 1);
             case 4:
                 // With four players, indices 0 and 1 take the first row and 2 and 3 the second.
                 // forCamera flips the row because the camera viewport y starts at the bottom.
-                var halfPlayer = 0.5f*(player / 2);
+                var rowTop = 0.5f*(player / 2);
                 // Because of operator precedence this is (0.5f*player)%1, which gives 0 for even
                 // players and 0.5 for odd.
-                return new Rect(0.5f * player % 1, forCamera ? 0.5f - halfPlayer : halfPlayer, 0.5f, 0.5f);
+                return new Rect(0.5f * player % 1, forCamera ? 0.5f - rowTop : rowTop, 0.5f, 0.5f);
             default:
                 throw new ArgumentException("Unsupported number of players: " + players);
         }
@@ -324,19 +324,19 @@ public static class Controls
 
     private static bool dPadLeft {
         // All four d-pad directions share one cooldown.
-        get { return (bool)InputManager.ActiveDevice.DPadLeft && dPadButtonCooldown(); }
+        get { return InputManager.ActiveDevice.DPadLeft && dPadButtonCooldown(); }
     }
 
     private static bool dPadRight {
-        get { return (bool)InputManager.ActiveDevice.DPadRight && dPadButtonCooldown(); }
+        get { return InputManager.ActiveDevice.DPadRight && dPadButtonCooldown(); }
     }
 
     private static bool dPadUp {
-        get { return (bool)InputManager.ActiveDevice.DPadUp && dPadButtonCooldown(); }
+        get { return InputManager.ActiveDevice.DPadUp && dPadButtonCooldown(); }
     }
 
     private static bool dPadDown {
-        get { return (bool)InputManager.ActiveDevice.DPadDown && dPadButtonCooldown(); }
+        get { return InputManager.ActiveDevice.DPadDown && dPadButtonCooldown(); }
     }
 
     private static bool keyboardHeld(bool left, KeyCode leftKC, KeyCode rightKC) {

@@ -179,7 +179,7 @@ namespace Menu.Screens {
 				} else {
 					Analytics.instance.get.design.levelNextClicked(new Level(lgm));
 					LevelGameMode newLgm = lgm.nextLevel(lgm.level+1);
-					menu.screen=new RegularLoading(menu, (InGameRunningScreen.GameResources orbots) => new LevelStart(previous, orbots, newLgm, GeneralInfo.controls), new SceneLoadPreset(newLgm));
+					menu.screen=new RegularLoading(menu, gr => new LevelStart(previous, gr, newLgm, GeneralInfo.controls), new SceneLoadPreset(newLgm));
 				}
 			}
 		}

@@ -77,7 +77,7 @@ namespace Menu.Screens {
 
 				Camera.main.fieldOfView=fov; //Done the adjusting
 
-				_skinDetails.robot=(GameObject)UnityEngine.Object.Instantiate((GameObject)Resources.Load("robot_no"+GeneralInfo.activeRobot), _skinDetails.platform.transform.position, _skinDetails.platform.transform.rotation);
+				_skinDetails.robot=(GameObject)UnityEngine.Object.Instantiate(Resources.Load("robot_no"+GeneralInfo.activeRobot), _skinDetails.platform.transform.position, _skinDetails.platform.transform.rotation);
 				_skinDetails.robot.animation.Play("idleShop");
 				_skinDetails.robot.transform.parent=_skinDetails.platform.transform;
 				_skinDetails.robot.transform.Rotate(new Vector3(0, 90, 0));

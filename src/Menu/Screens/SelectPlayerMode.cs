@@ -82,7 +82,7 @@ namespace Menu.Screens {
         private void selectMode(bool singlePlayer) {
             menu.screen = 
                 singlePlayer ? 
-                (ScreenBase) new WorldSelection(this, 1) : 
+                new WorldSelection(this, 1) : 
                 new SelectPlayerNum(this);
         }
     }
