@@ -94,10 +94,10 @@ public class CheckpointSnapshot {
                 tag = worldToSnapshot.tag
             };
             var cTrans = worldToSnapshot.transform;
-            var sTrans0 = snapshottedWorld.transform;
-            sTrans0.position = cTrans.position;
-            sTrans0.rotation = cTrans.rotation;
-            sTrans0.localScale = cTrans.localScale;
+            var snapshotTrans = snapshottedWorld.transform;
+            snapshotTrans.position = cTrans.position;
+            snapshotTrans.rotation = cTrans.rotation;
+            snapshotTrans.localScale = cTrans.localScale;
         }
 
         var sTrans = snapshottedWorld.transform;
@@ -128,13 +128,13 @@ public class CheckpointSnapshot {
                     var child = cTrans.GetChild(idx).gameObject;
                     var newChild = (GameObject) UnityEngine.Object.Instantiate(child);
                     var nTrans = newChild.transform;
-                    var cTrans2 = child.transform;
+                    var childTrans = child.transform;
                     // Local transform values are copied after reparenting so each clone keeps its
                     // pose relative to the new root.
                     nTrans.parent = sTrans;
-                    nTrans.localPosition = cTrans2.localPosition;
-                    nTrans.localRotation = cTrans2.localRotation;
-                    nTrans.localScale = cTrans2.localScale;
+                    nTrans.localPosition = childTrans.localPosition;
+                    nTrans.localRotation = childTrans.localRotation;
+                    nTrans.localScale = childTrans.localScale;
 
                     nTrans.gameObject.setLayerRecursively(layer);
                 }
@@ -214,8 +214,7 @@ public class CheckpointSnapshot {
     /// Throws while a copy is still in progress, because the partial world is still being filled.
     /// </summary>
     public void destroy() {
-        var v = snapshottedWorld.pureValue;
-        v.voidFold(() => {
+        snapshottedWorld.pureValue.voidFold(() => {
           throw new IllegalStateException("Cannot destroy snapshot which is being copied right now!");
         }, GameObject.Destroy);
     }
@@ -243,10 +242,9 @@ public class CheckpointSnapshot {
         // We move it into correct place.
         var quad = orbot.orbotCamera.screenshotQuad;
         var quadTrans = quad.transform;
-        var quadMrend = quad.renderer;
         quad.SetActive(true);
         quad.layer = orbot.playerLayer;
-        quadMrend.material.mainTexture = screenshotTexture;
+        quad.renderer.material.mainTexture = screenshotTexture;
 
         var middle = orbot.camera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, z));
         quadTrans.position = middle;
@@ -282,10 +280,9 @@ public class CheckpointSnapshot {
     private static Future<Unit> doCountdown(InGameHandling orbot) {
         var f = new FutureImpl<Unit>();
         var camera = orbot.camera;
-        var viewportCameraRect = orbot.camera.rect;
         // Shrinks the numbers for narrow split-screen viewports: a viewport 0.44 wide gives 0.8,
         // and any width of 0.55 or more gives 1.
-        var scale = Math.Min(viewportCameraRect.width / 0.55f, 1);
+        var scale = Math.Min(camera.rect.width / 0.55f, 1);
         Func<float, GoTweenConfig> tweenConfig = x => new GoTweenConfig()
             .setEaseType(GoEaseType.ExpoInOut)
             .vector3XProp("localPosition", x);

@@ -6,7 +6,6 @@ public class EndColider : MonoBehaviour
   {
     // Only the player object tagged "veik" can win; other colliders entering are ignored.
     if (!other.gameObject.CompareTag(GeneralInfo.TAG_PLAYER)) return;
-    var veikejas = other.GetComponent<Orbot.InGameHandling>();
-    veikejas.doWin();
+    other.GetComponent<Orbot.InGameHandling>().doWin();
   }
 }

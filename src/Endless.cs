@@ -222,8 +222,7 @@ public class Endless : MonoBehaviour
     {
       while (!found)
       {
-        var allPrefabs = assets.worldPrefabs(level);
-        go = allPrefabs.random().get;
+        go = assets.worldPrefabs(level).random().get;
         var preset = go.GetComponent<presetInfo>();
         // Retries until the piece matches the current pipe state, is not Start, and its turn keeps
         // heading in range.

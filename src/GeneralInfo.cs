@@ -148,11 +148,8 @@ public static class GeneralInfo {
   /// <param name="level">Level index.</param>
   /// <returns>Starts past level has. 1-3, or 0 when didn't try to complete the level yet.</returns>
   public static int getStars(int world, int level) {
-    var prefName = starsPrefName(world, level);
     // Returns 0 for a level with no stars recorded.
-    var starCountInt = PlayerPrefs.GetInt(prefName, 0);
-
-    return starCountInt;
+    return PlayerPrefs.GetInt(starsPrefName(world, level), 0);
   }
 
   /// <summary>

@@ -92,8 +92,7 @@ abstract class HighscoresBase : IHighscores {
     /// </summary>
     public bool loginRegistered {
         get {
-            var loginRegisteredVal = PlayerPrefs.GetInt(REGISTERED_WITH_SERVICE, 0);
-            return loginRegisteredVal == 1;
+            return PlayerPrefs.GetInt(REGISTERED_WITH_SERVICE, 0) == 1;
         }
         private set {
             var loginRegisteredVal = value ? 1 : 0;
@@ -105,9 +104,7 @@ abstract class HighscoresBase : IHighscores {
     private void registerAllLeaderboards() {
         // Pushes the totals for worlds 0 through 6, then the overall total.
         for (int world = 0; world < LevelInfo.worlds; world++) {
-            var leaderboardName = getLeaderboardName(world);
-            var value = worldValue(world);
-            registerValue(leaderboardName, value);
+            registerValue(getLeaderboardName(world), worldValue(world));
         }
         registerValue(getLeaderboardName(), globalValue());
     }

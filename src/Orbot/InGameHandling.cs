@@ -76,8 +76,7 @@ namespace Orbot {
             ballCamera.GetComponentInChildren<SpeedWind>().orbot = this;
             name = "Player " + playerIndex;
 
-            var layer = GeneralInfo.playerIdxToLayer(playerIndex);
-            foreach (var t in GetComponentsInChildren<Transform>()) t.gameObject.layer = layer;
+            foreach (var t in GetComponentsInChildren<Transform>()) t.gameObject.layer = playerLayer;
         }
 
         public override string ToString() { return "Orbot[" + playerIndex + "]"; }
@@ -300,14 +299,14 @@ namespace Orbot {
                     }
 
                     var ballVelocity = rigidbody.velocity;
-                    Vector3 vect;
+                    Vector3 cameraTarget;
                     if (MP.running) {
-                        vect = transform.position + transform.forward * MP.multi * 3;
+                        cameraTarget = transform.position + transform.forward * MP.multi * 3;
                     }
                     else {
                         // Camera target sits behind the ball along its velocity; past speed 30 the
                         // offset stops growing. A zero velocity divides by zero here.
-                        vect = transform.position - ballVelocity / ballVelocity.magnitude * 0.01f -
+                        cameraTarget = transform.position - ballVelocity / ballVelocity.magnitude * 0.01f -
                                ballVelocity / (ballVelocity.magnitude > 30 ? ballVelocity.magnitude / 30f : 1) * 0.12f * Mathf.Pow(MP.multi, 2.684f);
                     }
 
@@ -317,9 +316,9 @@ namespace Orbot {
 
                     // Weighted blend of the target and current camera position, 13:camMult on x/z
                     // and 18 on y, smoothing the follow.
-                    camera.transform.position = new Vector3((vect.x * camMult + camera.transform.position.x * 13) / (13 + camMult),
+                    camera.transform.position = new Vector3((cameraTarget.x * camMult + camera.transform.position.x * 13) / (13 + camMult),
                         (transform.position.y * (Mathf.Max(1, camMult / 2)) + (MP.running ? 2 : 0.9f * camMult) + camera.transform.position.y * 18) / (18 + Mathf.Max(1, camMult / 2)),
-                        (vect.z * camMult + camera.transform.position.z * 13) / (13 + camMult));
+                        (cameraTarget.z * camMult + camera.transform.position.z * 13) / (13 + camMult));
 
                     // Field of view grows with camera-to-ball distance (x7) and is held between 60
                     // and 100.
@@ -369,8 +368,7 @@ namespace Orbot {
 
             #region Friction stuff
             // Horizontal drag of 1.2 per second; vertical speed is left alone.
-            var e = new Vector3(ball.transform.rigidbody.velocity.x * (-Time.deltaTime * 1.2f), 0, ball.transform.rigidbody.velocity.z * -Time.deltaTime * 1.2f);
-            ball.transform.rigidbody.velocity += e;
+            ball.transform.rigidbody.velocity += new Vector3(ball.transform.rigidbody.velocity.x * (-Time.deltaTime * 1.2f), 0, ball.transform.rigidbody.velocity.z * -Time.deltaTime * 1.2f);
             #endregion
 
             #region Gravity stuff
@@ -562,14 +560,14 @@ namespace Orbot {
             plusAcc = Mathf.Max(0, plusAcc);
             MP.zMult = 1 + plusAcc;
 
-            var tmp = MP.lastRotations.Sum();
-            tmp /= MP.lastRotations.Length;
+            var averageRotation = MP.lastRotations.Sum();
+            averageRotation /= MP.lastRotations.Length;
             // A sharp flick, over 30 degrees now and over 40 past the recent average, triggers a
             // slide.
-            if ((tmp < 10) && (rotationAngle > 30) && ((rotationAngle - tmp) > 40)) {
+            if ((averageRotation < 10) && (rotationAngle > 30) && ((rotationAngle - averageRotation) > 40)) {
 				slideLeft();
 			}
-			if ((tmp > -10) && (rotationAngle < -30) && ((rotationAngle - tmp) < -40)) {
+			if ((averageRotation > -10) && (rotationAngle < -30) && ((rotationAngle - averageRotation) < -40)) {
 				slideRight();
 			}
         }

@@ -60,14 +60,13 @@ namespace Menu.Screens
         static CommonGUI()
         {
             topLblBackground = new TextureDetails(MenuAssets.Instance.textRect, Resources.Load("Textures/UI/levels_top_line") as Texture);
-            var originalBtnHeight = Screen.height * 0.15f;
-            var btnHeight = originalBtnHeight;
+            var btnHeight = Screen.height * 0.15f;
             // Both branches give 3, so the button is always three times as wide as tall; at 1080
             // px high it is 162 by 486.
-            var btnWidth =  originalBtnHeight * (Device.isGamestick ? 3 : 3f);
-            btnBack = new TextureDetails(new Rect(Screen.height * 0.03f, Screen.height - MenuAssets.Instance.spacing/2 - originalBtnHeight, btnWidth, btnHeight),
+            var btnWidth =  btnHeight * (Device.isGamestick ? 3 : 3f);
+            btnBack = new TextureDetails(new Rect(Screen.height * 0.03f, Screen.height - MenuAssets.Instance.spacing/2 - btnHeight, btnWidth, btnHeight),
                                          getButtonTexture("back"));
-            btnOrbots = new TextureDetails(new Rect(Screen.width - btnWidth - Screen.height * 0.03f, Screen.height - MenuAssets.Instance.spacing/2 - originalBtnHeight, btnWidth, btnHeight),
+            btnOrbots = new TextureDetails(new Rect(Screen.width - btnWidth - Screen.height * 0.03f, Screen.height - MenuAssets.Instance.spacing/2 - btnHeight, btnWidth, btnHeight),
                                            getButtonTexture("orbots"));
             MenuAssets menuAsset = MenuAssets.Instance;
             var coinSize = Screen.height * 0.08f;
@@ -273,14 +272,13 @@ namespace Menu.Screens
         }
 
         private void switchToControls(ScreenBase current) {
-            Menu m = currentScreen.menu;
             ScreenBase screen;
             if (Device.isGamestick) {
                 screen = new GamestickConfiguration(current);
             } else {
                 screen = new ControlsScreen(current);
             }
-            m.screen = screen;
+            currentScreen.menu.screen = screen;
         }
         
         private void switchToOrbots()

@@ -97,14 +97,11 @@ namespace Menu.Screens {
 
     private void loadResources() {
       for (var i = 0; i < completedTextures.Length; i++) {
-        var path = $"Textures/UI/complete_{i}";
-        completedTextures[i] = Resources.Load(path) as Texture;
+        completedTextures[i] = Resources.Load($"Textures/UI/complete_{i}") as Texture;
       }
 
-      const string lPath = "Textures/UI/complete_disabled";
-      completeLocked = Resources.Load(lPath) as Texture;
-      const string uPath = "Textures/UI/complete_unlock";
-      completeUnlock = Resources.Load(uPath) as Texture;
+      completeLocked = Resources.Load("Textures/UI/complete_disabled") as Texture;
+      completeUnlock = Resources.Load("Textures/UI/complete_unlock") as Texture;
       lvlSelect = Resources.Load("lvlSelect") as Texture;
       newIndicator = Resources.Load("new") as Texture;
     }

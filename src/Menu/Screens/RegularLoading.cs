@@ -118,9 +118,7 @@ namespace Menu.Screens {
                 );
                 worlds[playerIdx] = worldForThisCycle;
 
-                var go1 = worldForThisCycle.GetComponentsInChildren<Transform>().
-                    Select(a => a.gameObject);
-                foreach (var worldPart in go1) {
+                foreach (var worldPart in worldForThisCycle.GetComponentsInChildren<Transform>().Select(a => a.gameObject)) {
                     // Every object in this copy is moved to the player's layer, which only that
                     // player's camera renders.
                     worldPart.name += " | player " + playerIdx;
@@ -207,9 +205,7 @@ namespace Menu.Screens {
         }
 
         private static void switchAssetsToWorld(GameObject worldObj, int world) {
-            var switchTextures = worldObj.GetComponentsInChildren<SwitchTextureByWorld>();
-
-            foreach (var switchTexture in switchTextures) {
+            foreach (var switchTexture in worldObj.GetComponentsInChildren<SwitchTextureByWorld>()) {
                 switchTexture.init(world);
             }
         }

@@ -20,8 +20,7 @@ namespace Utils.PersistentStorage {
       // An empty or absent pref means an empty set; splitting "" would otherwise add one empty
       // item.
       if (str != string.Empty) {
-        var splitted = str.Split(SEPARATOR_CHAR);
-        foreach (var s in splitted) backing.Add(s);
+        foreach (var s in str.Split(SEPARATOR_CHAR)) backing.Add(s);
       }
     }
 

@@ -41,17 +41,12 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
 			Func<string, Action<string>> loggerS = prefix => msg => {};
 			Func<string, Action> logger0 = prefix => () => {};
 
-			var absorb = logger0("receivedAdEvent");
-			var absorbS = loggerS("failedToReceiveAdEvent");
-			var absorbI = logger0("interstitialReceivedAdEvent");
-			var absorbIS = loggerS("interstitialFailedToReceiveAdEvent");
-
 			// These handlers do nothing with the event; they only keep a subscriber attached to
 			// each AdMob event.
-			AdMob.receivedAdEvent += absorb;
-			AdMob.failedToReceiveAdEvent += absorbS;
-			AdMob.interstitialReceivedAdEvent += absorbI;
-			AdMob.interstitialFailedToReceiveAdEvent += absorbIS;
+			AdMob.receivedAdEvent += logger0("receivedAdEvent");
+			AdMob.failedToReceiveAdEvent += loggerS("failedToReceiveAdEvent");
+			AdMob.interstitialReceivedAdEvent += logger0("interstitialReceivedAdEvent");
+			AdMob.interstitialFailedToReceiveAdEvent += loggerS("interstitialFailedToReceiveAdEvent");
 
 			var bannerFns = bannersEnabled.opt(() => new BannerFns(
 				type => {
