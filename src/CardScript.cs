@@ -54,23 +54,23 @@ public class CardScript : MonoBehaviour {
             uv = uvs,
             triangles = new[] { 0, 1, 2, 2, 1, 0 }
           };
-          var parent = new GameObject("Triangle " + (t / 3));
-          parent.transform.parent = transform;
+          var piece = new GameObject("Triangle " + (t / 3));
+          piece.transform.parent = transform;
           // Copying the source child's local transform keeps each piece where it sat on the card
           // before the force is applied.
-          parent.transform.localPosition = meshFilters[i].transform.localPosition;
-          parent.transform.localRotation = meshFilters[i].transform.localRotation;
-          parent.transform.localScale = meshFilters[i].transform.localScale;
+          piece.transform.localPosition = meshFilters[i].transform.localPosition;
+          piece.transform.localRotation = meshFilters[i].transform.localRotation;
+          piece.transform.localScale = meshFilters[i].transform.localScale;
           // Submesh s is drawn with material s, so pieces keep the look of the part they came
           // from.
-          parent.AddComponent<MeshRenderer>().material = meshRenderers[i].materials[s];
-          parent.AddComponent<MeshFilter>().mesh = triMesh;
-          parent.AddComponent<BoxCollider>();
-          parent.AddComponent<Rigidbody>().AddExplosionForce(120, transform.position + new Vector3(
+          piece.AddComponent<MeshRenderer>().material = meshRenderers[i].materials[s];
+          piece.AddComponent<MeshFilter>().mesh = triMesh;
+          piece.AddComponent<BoxCollider>();
+          piece.AddComponent<Rigidbody>().AddExplosionForce(120, transform.position + new Vector3(
             Random.Range(-0.2f, -0.3f), Random.Range(-0.2f, 0.2f), Random.Range(-0.2f, 0.2f)), 30);
-          parent.layer = 9;
+          piece.layer = 9;
           // Pieces live between 5 and 10 seconds.
-          Destroy(parent, 5 + Random.Range(0.0f, 5.0f));
+          Destroy(piece, 5 + Random.Range(0.0f, 5.0f));
         }
       }
       meshRenderers[i].enabled = false;

@@ -65,7 +65,7 @@ public class Endless : MonoBehaviour
   private int currentY = -1;
   private Vector2 direction = new Vector2(0, 1);
 
-  private bool test, first = true, pipe, prefab, turn, jump, createGate;
+  private bool teleported, first = true, pipe, prefab, turn, jump, createGate;
   private int level = 1, turnCooldown,jumpCooldown;
 
 
@@ -102,7 +102,7 @@ public class Endless : MonoBehaviour
     rigidbody.velocity = new Vector3(direction.x, 0, direction.y) * 10f;
     Debug.Log(rigidbody.velocity);
     rigidbody.angularVelocity = Vector3.zero;
-    test = true;
+    teleported = true;
     Camera.main.transform.position = transform.position + new Vector3(0, 1, 0) - transform.forward;
     refreshGrid();
   }
@@ -134,7 +134,7 @@ public class Endless : MonoBehaviour
         || direction.x < 0 && transform.position.x < currentX + 50)
     {
       // After any special piece, the next one is a plain random piece and jumps wait two builds.
-      if (jump || prefab || first || turn || test)
+      if (jump || prefab || first || turn || teleported)
       {
         jump = prefab = turn = false;
         jumpCooldown = 2;
@@ -171,8 +171,8 @@ public class Endless : MonoBehaviour
     first = false;
   }
 
-  void handleInsideObjects(GameObject prefab) {
-    var liftUps = prefab.GetComponentsInChildren<LiftUp>();
+  void handleInsideObjects(GameObject piece) {
+    var liftUps = piece.GetComponentsInChildren<LiftUp>();
     foreach (var liftUp in liftUps) {
       var l = liftUp.vectorToLift;
       // Rotates the lift vector into the track heading, so a piece turned sideways lifts sideways
@@ -184,7 +184,7 @@ public class Endless : MonoBehaviour
           l.z * direction.y - l.x * direction.x
         );
     }
-    var moveToSidesArray = prefab.GetComponentsInChildren<MoveToSides>();
+    var moveToSidesArray = piece.GetComponentsInChildren<MoveToSides>();
     foreach (var mts in moveToSidesArray) {
       // Swaps the X and Z movement flags when the track runs along X.
       var mx = mts.moveOnX && direction.y != 0 || mts.moveOnZ && direction.x != 0;
@@ -192,11 +192,11 @@ public class Endless : MonoBehaviour
       mts.moveOnX = mx;
       mts.moveOnZ = mz;
     }
-    foreach (var runZone in prefab.GetComponentsInChildren<RunZone>())
-      runZone.yRot += prefab.transform.localEulerAngles.y;
+    foreach (var runZone in piece.GetComponentsInChildren<RunZone>())
+      runZone.yRot += piece.transform.localEulerAngles.y;
   }
 
-  GameObject createGoN(Vector3? position = null, float rotation = 0)
+  GameObject createPiece(Vector3? position = null, float rotation = 0)
   {
     var found = false;
     GameObject go = null;
@@ -209,11 +209,11 @@ public class Endless : MonoBehaviour
   	else if (createGate)
     {
       go = assets.gates;
-      var newGO = (GameObject)Instantiate(go, position ?? Vector3.zero, Quaternion.identity);
-      newGO.gameObject.SetActive(true);
-      newGO.transform.parent = root.transform;
-      newGO.transform.Rotate(Vector3.up, rotation);
-      pushGoToDestroyList(newGO);
+      var gate = (GameObject)Instantiate(go, position ?? Vector3.zero, Quaternion.identity);
+      gate.gameObject.SetActive(true);
+      gate.transform.parent = root.transform;
+      gate.transform.Rotate(Vector3.up, rotation);
+      pushGoToDestroyList(gate);
       // After the gate, the level's Start piece is what gets placed next.
       go = assets.worldPrefabs(level).First(o => o.name == "Start");
       createGate = false;
@@ -231,31 +231,31 @@ public class Endless : MonoBehaviour
             found = true;
       }
     }
-    var goN = (GameObject)Instantiate(go, position ?? Vector3.zero, Quaternion.identity);
-    goN.gameObject.SetActive(true);
-    goN.transform.parent = root.transform;
-    goN.transform.Rotate(Vector3.up, rotation);
+    var piece = (GameObject)Instantiate(go, position ?? Vector3.zero, Quaternion.identity);
+    piece.gameObject.SetActive(true);
+    piece.transform.parent = root.transform;
+    piece.transform.Rotate(Vector3.up, rotation);
 
-    pushGoToDestroyList(goN);
+    pushGoToDestroyList(piece);
 
-    var renderers = goN.GetComponentsInChildren<MeshCollider>();
-    foreach (var r in renderers)
+    var colliders = piece.GetComponentsInChildren<MeshCollider>();
+    foreach (var r in colliders)
     {
       // Keeps the death height 10 below the lowest collider placed so far.
       if (r.transform.position.y < lowY + 10)
         lowY = r.transform.position.y - 10;
     }
 
-    return goN;
+    return piece;
   }
 
   void createPlatform()
   {
     // Heading (0,1) gives 0°, (1,0) gives -90°, (0,-1) gives 180°, (-1,0) gives 90°.
     float rot = (direction.y - 1) * (direction.x != 0 ? direction.x : 1) * -90;
-    var goN = createGoN(new Vector3(currentX, currentY, currentZ), rot);
-    handleInsideObjects(goN);
-    var preset = goN.GetComponent<presetInfo>();
+    var piece = createPiece(new Vector3(currentX, currentY, currentZ), rot);
+    handleInsideObjects(piece);
+    var preset = piece.GetComponent<presetInfo>();
     if (preset != null)
     {
       // Piece length is in local axes and is rotated into world space by the heading.

@@ -94,7 +94,7 @@ public static class GeneralInfo {
 
   public static bool hasUnfollowedNetwork {
     // True while any of the three follow flags is still unset.
-    get { return !likedFacebook || !followedTwitter || !googlePlus; }
+    get { return !likedFacebook || !followedTwitter || !followedGooglePlus; }
   }
 
   //-------------------------------------------------------------------------------------
@@ -117,7 +117,7 @@ public static class GeneralInfo {
   // google
   //-------------------------------------------------------------------------------------
 
-  public static bool googlePlus {
+  public static bool followedGooglePlus {
     get { return PlayerPrefs.GetInt(GOOGLE, 0) == 1; }
   }
 
@@ -198,10 +198,10 @@ public static class GeneralInfo {
   /// Returns true if level world master path is completed.
   /// </summary>
   public static bool checkMasteryAchievement(int world) {
-    var i = LevelInfo.getLevelCount(world);
+    var levelCount = LevelInfo.getLevelCount(world);
     // World 5 leaves its last level out of the mastery check. Levels are numbered from 1.
-    if (world == 5) i--;
-    return Enumerable.Range(1, i).All(level => getStars(world, level) == 3);
+    if (world == 5) levelCount--;
+    return Enumerable.Range(1, levelCount).All(level => getStars(world, level) == 3);
   }
 
   public static void hackCoins() {
@@ -325,8 +325,8 @@ public static class GeneralInfo {
     Func<int, bool> levelCheck = (world) => { 
       // This counts levels with at least one star, not stars: 10 of the 15 levels must be started
       // and scored.
-      var stars = Enumerable.Range(1, LEVEL_PER_WORLD_COUNT).Count(i => getStars(world, i) > 0);
-      return stars >= LEVELS_TO_UNLOCK_NEXT_WORLD;
+      var starredLevels = Enumerable.Range(1, LEVEL_PER_WORLD_COUNT).Count(i => getStars(world, i) > 0);
+      return starredLevels >= LEVELS_TO_UNLOCK_NEXT_WORLD;
     };
 
     // Only worlds 0 to 2 unlock a sequel (0 to 3, 1 to 4, 2 to 5), and only for the selected

@@ -10,13 +10,13 @@ public class LiftUp : MonoBehaviour {
 		// A 2 second cooldown stops repeated launches while the player still touches the pad.
 		if (timeout > 0) return;
 		if (other.gameObject.CompareTag(GeneralInfo.TAG_PLAYER)) {
-			var veikGO = other.gameObject;
-			var veikBody = veikGO.transform.rigidbody;
+			var player = other.gameObject;
+			var playerBody = player.transform.rigidbody;
 			// Replaces the velocity rather than adding to it, so each launch has the same
 			// strength.
-			veikBody.velocity = vectorToLift;
-			if (GeneralInfo.soundOn) veikGO.audio.Play();
-			if (playAnimation) veikGO.GetComponent<PlayerJumpRollHandler>().animate(gameObject);
+			playerBody.velocity = vectorToLift;
+			if (GeneralInfo.soundOn) player.audio.Play();
+			if (playAnimation) player.GetComponent<PlayerJumpRollHandler>().animate(gameObject);
 			timeout = 2f;
 		}
 	}

@@ -190,14 +190,14 @@ namespace Menu {
             );
 
             pausedStyle = MenuAssets.Instance.getFontStyle(TextAnchor.MiddleCenter);
-            int num = Mathf.RoundToInt(Screen.height * 0.09f);
-            pausedStyle.fontSize = num;
+            int fontSize = Mathf.RoundToInt(Screen.height * 0.09f);
+            pausedStyle.fontSize = fontSize;
             // Negative padding lifts the paused text up by 45% of screen height.
             pausedStyle.padding.top = Mathf.RoundToInt(Screen.height * -0.45f);
 
             titleStyle = MenuAssets.Instance.getFontStyle(TextAnchor.MiddleCenter);
-            num = Mathf.RoundToInt(Screen.height * 0.063f);
-            titleStyle.fontSize = num;
+            fontSize = Mathf.RoundToInt(Screen.height * 0.063f);
+            titleStyle.fontSize = fontSize;
 
             titleStyle.normal.textColor = titleStyle.hover.textColor =
                 titleStyle.focused.textColor = titleStyle.active.textColor =
@@ -209,13 +209,13 @@ namespace Menu {
 
             // The left, center and right styles share a size of 4.5% of screen height.
             // centerStyleMin gets 90% of it.
-            num = Mathf.RoundToInt(Screen.height * 0.045f);
+            fontSize = Mathf.RoundToInt(Screen.height * 0.045f);
 
             GUIStyle[] styles = {leftStyle, centerStyle, rightStyle};
             foreach (GUIStyle style in styles)
-                style.fontSize = num;
+                style.fontSize = fontSize;
 
-            centerStyleMin.fontSize = Mathf.RoundToInt(num * 0.9f);
+            centerStyleMin.fontSize = Mathf.RoundToInt(fontSize * 0.9f);
             // Score and timer icons are squares 5.2% of screen height. The time row sits 3.2% down
             // and the points row 1.2 icon heights below it. Labels start 1.5 icon widths right of
             // the icons and are five icons wide. At 1000 px high the icons are 52 px and the rows

@@ -82,25 +82,25 @@ namespace Menu.Screens
             topMenuRightMargin = Screen.width * 0.03f;
             topMenuPadding = Screen.width * 0.005f;
 
-            var biggerButton = new Vector2(menuAsset.btnWSquare, menuAsset.btnHSquare);
-            var rightButton = new Vector2(menuAsset.btnWSquare, menuAsset.btnGpHSquare);
+            var topButtonSize = new Vector2(menuAsset.btnWSquare, menuAsset.btnHSquare);
+            var toggleButtonSize = new Vector2(menuAsset.btnWSquare, menuAsset.btnGpHSquare);
 
             // Closed state holds a single button that opens the full list.
-            topMenuButtonsContracted = F.list(new TopButton(rightButton, getButtonTexture("more"), cg => cg.topMenuActive = true));
+            topMenuButtonsContracted = F.list(new TopButton(toggleButtonSize, getButtonTexture("more"), cg => cg.topMenuActive = true));
             // List order is right-to-left order on screen, and also the order that
             // selectedTopIndex counts in.
             topMenuButtonsExpanded = F.list
-                (new TopButton(rightButton, getButtonTexture("less"), cg => ASync.NextFrame(() => cg.topMenuActive = false)),
-                new TopButton(biggerButton, getButtonTexture("free"), cg => GeneralInfo.hasUnfollowedNetwork && !Device.gamepadOnly,
+                (new TopButton(toggleButtonSize, getButtonTexture("less"), cg => ASync.NextFrame(() => cg.topMenuActive = false)),
+                new TopButton(topButtonSize, getButtonTexture("free"), cg => GeneralInfo.hasUnfollowedNetwork && !Device.gamepadOnly,
                     cg => cg.currentScreen.menu.screen = new FreeCoinsPopup(cg.currentScreen)),
-                new TopButton(biggerButton, getButtonTexture("highscores"), cg => cg.options.onHighScore != null, cg => cg.options.onHighScore()),
-                new TopButton(biggerButton, getButtonTexture("achievements"), cg => cg.options.onAchievements != null && !Device.isGamestick, cg => cg.options.onAchievements()),
-                new TopButton(biggerButton, getButtonTexture("sound_off"), cg => !GeneralInfo.soundOn, cg => GeneralInfo.soundOn = true),
-                new TopButton(biggerButton, getButtonTexture("sound_on"), cg => GeneralInfo.soundOn, cg => GeneralInfo.soundOn = false),
-                new TopButton(biggerButton, getButtonTexture("music_off"), cg => !GeneralInfo.musicOn, cg => GeneralInfo.musicOn = true),
-                new TopButton(biggerButton, getButtonTexture("music_on"), cg => GeneralInfo.musicOn, cg => GeneralInfo.musicOn = false),
-                new TopButton(biggerButton, getButtonTexture("controls"), cg => Device.isDesktop || Device.gamepad, cg => cg.currentScreen.menu.screen = new ControlsScreen(cg.currentScreen)),
-                new TopButton(biggerButton, getButtonTexture("info"), cg => cg.currentScreen.menu.screen = new Credits(cg.currentScreen))
+                new TopButton(topButtonSize, getButtonTexture("highscores"), cg => cg.options.onHighScore != null, cg => cg.options.onHighScore()),
+                new TopButton(topButtonSize, getButtonTexture("achievements"), cg => cg.options.onAchievements != null && !Device.isGamestick, cg => cg.options.onAchievements()),
+                new TopButton(topButtonSize, getButtonTexture("sound_off"), cg => !GeneralInfo.soundOn, cg => GeneralInfo.soundOn = true),
+                new TopButton(topButtonSize, getButtonTexture("sound_on"), cg => GeneralInfo.soundOn, cg => GeneralInfo.soundOn = false),
+                new TopButton(topButtonSize, getButtonTexture("music_off"), cg => !GeneralInfo.musicOn, cg => GeneralInfo.musicOn = true),
+                new TopButton(topButtonSize, getButtonTexture("music_on"), cg => GeneralInfo.musicOn, cg => GeneralInfo.musicOn = false),
+                new TopButton(topButtonSize, getButtonTexture("controls"), cg => Device.isDesktop || Device.gamepad, cg => cg.currentScreen.menu.screen = new ControlsScreen(cg.currentScreen)),
+                new TopButton(topButtonSize, getButtonTexture("info"), cg => cg.currentScreen.menu.screen = new Credits(cg.currentScreen))
             );
         }
 
@@ -236,13 +236,13 @@ namespace Menu.Screens
                 }
                 // Always at least one, because info and the less button have no condition, so the
                 // modulo never divides by zero.
-                var maxIndex = topMenuButtons.Count(b => b.shouldShow(this));
+                var visibleCount = topMenuButtons.Count(b => b.shouldShow(this));
                 // In C# % keeps the sign of the left side, so -1 % 9 is -1; the next step wraps it
                 // to 8.
-                selectedTopIndex %= maxIndex;
+                selectedTopIndex %= visibleCount;
 
                 if (selectedTopIndex < 0)
-                    selectedTopIndex += maxIndex;
+                    selectedTopIndex += visibleCount;
 
                 if (Controls.actionPressed )
                 {
@@ -354,8 +354,8 @@ namespace Menu.Screens
                 protected Action onBack;
                 protected bool showOrbots = true;
                 protected bool showSoundButtons = true;
-                protected bool showInfoButton = true;
-                protected bool showCoinsAndZetium = true;
+                protected bool showTopMenu = true;
+                protected bool showCoins = true;
                 protected string screenLabel;
 
                 protected Builder() { }
@@ -423,28 +423,22 @@ namespace Menu.Screens
                     return this;
                 }
 
-                /// <summary>
-                /// Stored in showInfoButton, which build passes on as showTopMenu.
-                /// </summary>
                 public Builder withTopMenu(bool value)
                 {
-                    showInfoButton = value;
+                    showTopMenu = value;
                     return this;
                 }
 
-                /// <summary>
-                /// Stored in showCoinsAndZetium, which build passes on as showCoins.
-                /// </summary>
                 public Builder withCoins(bool value)
                 {
-                    showCoinsAndZetium = value;
+                    showCoins = value;
                     return this;
                 }
 
                 public Options build()
                 {
                     return new Options(showControls, onHighscore, onAchievements, onBack, showOrbots, screenLabel,
-                                       showInfoButton, showCoinsAndZetium);
+                                       showTopMenu, showCoins);
                 }
             }
         }

@@ -37,10 +37,10 @@ namespace Menu.Screens {
         private void loadResources() {
             // The rect is 2:1, twice as wide as tall, centred horizontally; at 1080 px high it is
             // 1361 by 680 px.
-            float w = Screen.height * 0.63f;
-            float h = w * 2f;
+            float height = Screen.height * 0.63f;
+            float width = height * 2f;
             controls = new TextureDetails(
-                new Rect(Screen.width / 2 - h / 2f, Screen.height * 0.2f, h, w),
+                new Rect(Screen.width / 2 - width / 2f, Screen.height * 0.2f, width, height),
                 Asset.texture(
                     Device.isDesktop && Device.gamepad
                         ? "controls_pc_gamepad"

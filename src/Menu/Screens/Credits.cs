@@ -26,20 +26,20 @@ namespace Menu.Screens {
             // Rects and texture are static and built only once, from the screen size at first
             // opening.
             if(creditsTexture == null) {
-                float w = Screen.height * 0.63f;
-                float h = w * 2;
+                float height = Screen.height * 0.63f;
+                float width = height * 2;
                 creditsTexture = new TextureDetails(
-                    new Rect(Screen.width / 2 - h / 2f, Screen.height * 0.15f, h, w),
+                    new Rect(Screen.width / 2 - width / 2f, Screen.height * 0.15f, width, height),
                     Resources.Load("credits" + (Device.isDesktop ? "" : "_mobile")) as Texture
                 );
                 
                 // Link areas are invisible buttons placed over parts of the credits picture, so
                 // they must move with that picture's layout; the mobile picture puts this link
                 // lower.
-                LORVARELRect = new Rect(Screen.width / 2 - h / 2f + Screen.height * (Device.isDesktop ? 0.05f: 0.09f), Screen.height * (Device.isDesktop ? 0.23f: 0.46f), h * 0.32f, h * 0.25f * 0.8f);
-                MelvifenRect = new Rect(Screen.width / 2 - h / 2f + Screen.height * 0.09f, Screen.height * 0.2f, h * 0.32f, h * 0.25f * 0.7f);
-                FacebookRect = new Rect(Screen.width/2 + Screen.height*0.112f, Screen.height * 0.625f, h*0.1f, h*0.1f);
-                TwitterRect = new Rect(Screen.width/2 + Screen.height*0.112f + h*0.11f, Screen.height * 0.625f, h*0.1f, h*0.1f);
+                LORVARELRect = new Rect(Screen.width / 2 - width / 2f + Screen.height * (Device.isDesktop ? 0.05f: 0.09f), Screen.height * (Device.isDesktop ? 0.23f: 0.46f), width * 0.32f, width * 0.25f * 0.8f);
+                MelvifenRect = new Rect(Screen.width / 2 - width / 2f + Screen.height * 0.09f, Screen.height * 0.2f, width * 0.32f, width * 0.25f * 0.7f);
+                FacebookRect = new Rect(Screen.width/2 + Screen.height*0.112f, Screen.height * 0.625f, width*0.1f, width*0.1f);
+                TwitterRect = new Rect(Screen.width/2 + Screen.height*0.112f + width*0.11f, Screen.height * 0.625f, width*0.1f, width*0.1f);
 
             }
         }

@@ -37,7 +37,7 @@ namespace Menu.Screens {
                 // network just followed.
                 afterLinkClicked();
             }
-            if (!GeneralInfo.googlePlus && btnGoogle.button()) {
+            if (!GeneralInfo.followedGooglePlus && btnGoogle.button()) {
                 GeneralInfo.followGoogle();
                 Application.OpenURL(Data.Links.GOOGLE_PLUS);
                 design.freeZetiumGooglePlusLinkClicked();
@@ -75,14 +75,14 @@ namespace Menu.Screens {
             int buttonCount = 1;
             if (!GeneralInfo.likedFacebook) buttonCount++;
             if (!GeneralInfo.followedTwitter) buttonCount++;
-            if (!GeneralInfo.googlePlus) buttonCount++;
+            if (!GeneralInfo.followedGooglePlus) buttonCount++;
 
             // Back button
             backTexture.position = getButtonRect(1, buttonCount);
             int buttonId = 2;
 
             if (!GeneralInfo.followedTwitter) btnTwitter.position = getButtonRect(buttonId++, buttonCount);
-            if (!GeneralInfo.googlePlus) btnGoogle.position = getButtonRect(buttonId++, buttonCount);
+            if (!GeneralInfo.followedGooglePlus) btnGoogle.position = getButtonRect(buttonId++, buttonCount);
             // No post-increment here because Facebook is the last slot that can be used.
             if (!GeneralInfo.likedFacebook) btnFacebook.position = getButtonRect(buttonId, buttonCount);
         }

@@ -97,7 +97,7 @@ namespace Menu.Screens {
                 /// Hides the base build so the extra button actions reach the options.
                 /// </summary>
                 public new Options build() {
-                    return new Options(showControls, onHighscore, onAchievements, onBack, showOrbots, screenLabel, showInfoButton, showCoinsAndZetium, pauseButtonAction, menuButtonAction);
+                    return new Options(showControls, onHighscore, onAchievements, onBack, showOrbots, screenLabel, showTopMenu, showCoins, pauseButtonAction, menuButtonAction);
                 }
             }
         }

@@ -87,13 +87,13 @@ namespace Menu.Screens {
             });
         }
 
-        System.Collections.IEnumerator switchToWorldSelection(float shift) {
+        System.Collections.IEnumerator switchToWorldSelection(float duration) {
             transitioning = true;
             blinkingEnabled = false;
             showText = false;
             // Slides the camera left 30 units per second for the given time, then changes screen.
-            while (shift > 0) {
-                shift -= Time.deltaTime;
+            while (duration > 0) {
+                duration -= Time.deltaTime;
                 camera.transform.position += new Vector3(-Time.deltaTime * 30, 0, 0);
                 yield return null;
             }

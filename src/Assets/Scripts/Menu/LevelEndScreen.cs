@@ -31,7 +31,7 @@ namespace Assets.Scripts.Menu
                            topDiv = 4f,
                              push = Screen.width - Screen.width / leftDiv,
                          textShiftSpeed = 2.5f;
-    private bool playingA;
+    private bool endAnimationStarted;
     private readonly bool won;
 
     protected LevelEndScreen(ScreenBase previous, GameMode gameMode, bool won = false)
@@ -129,14 +129,14 @@ namespace Assets.Scripts.Menu
       }
       else if (rot <= 0)
         dirFwd = dirFwd * -1;
-      var k = (Time.deltaTime * -10f) * dirFwd;
-      rot += k;
-	    platform.transform.Rotate(new Vector3(0, k, 0));
+      var rotationStep = (Time.deltaTime * -10f) * dirFwd;
+      rot += rotationStep;
+	    platform.transform.Rotate(new Vector3(0, rotationStep, 0));
       // The win or lose animation is started once, on the first Update after entering.
-      if (!playingA)
+      if (!endAnimationStarted)
       {
         robot.animation.CrossFade(won ? "win" : "lose");
-        playingA = true;
+        endAnimationStarted = true;
       }
     }
   }
