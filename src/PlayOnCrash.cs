@@ -4,12 +4,12 @@ public class PlayOnCrash : MonoBehaviour {
     [SerializeField] private bool dropParts = true;
 
     /// <summary>
-    /// Spawns one part within ±spread/2 of this object, pushed by a random force of up to ±limitS
+    /// Spawns one part within ±spread/2 of this object, pushed by a random force of up to ±maxForce
     /// per axis, and parents it here.
     /// </summary>
-    private void createPart(int index, float spread, int limitS) {
+    private void createPart(int index, float spread, int maxForce) {
         var part = (Instantiate(Resources.Load("parts/Part" + index), transform.position + new Vector3((Random.value - 0.5f) * spread, (Random.value - 0.5f) * spread, (Random.value - 0.5f) * spread), Quaternion.identity)) as GameObject;
-        part.rigidbody.AddForce(Random.Range(-limitS, limitS), Random.Range(-limitS, limitS), Random.Range(-limitS, limitS));
+        part.rigidbody.AddForce(Random.Range(-maxForce, maxForce), Random.Range(-maxForce, maxForce), Random.Range(-maxForce, maxForce));
         part.transform.parent = transform;
     }
 

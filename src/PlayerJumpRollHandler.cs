@@ -22,7 +22,7 @@ public class PlayerJumpRollHandler : MonoBehaviour {
     /// restores its spin and rolling.
     /// </summary>
     private IEnumerator animateCoroutine(GameObject collectable) {
-        Vector3 oldAR = gameObject.rigidbody.angularVelocity;
+        Vector3 savedAngularVelocity = gameObject.rigidbody.angularVelocity;
 
         setAnimationProperties();
         orbot.setBusy(true);
@@ -33,7 +33,7 @@ public class PlayerJumpRollHandler : MonoBehaviour {
             setAnimationProperties();
             yield return null;
         }
-        gameObject.rigidbody.angularVelocity = oldAR;
+        gameObject.rigidbody.angularVelocity = savedAngularVelocity;
         orbot.setBusy(false);
         ball.animation.Play("roll");
     }

@@ -39,11 +39,11 @@ public class Rotate : MonoBehaviour {
     void Update() {
         // Truncating to whole milliseconds drops the fraction of every frame, so the delay runs
         // somewhat longer than set. At 60 fps a frame of 16.67 ms counts as 16.
-        int deltaSeconds = (int) (Time.deltaTime * 1000);
+        int deltaMs = (int) (Time.deltaTime * 1000);
         // The counter only advances while at least one axis is still waiting, so it cannot grow
         // without bound.
         if (time < xDelayMs || time < yDelayMs || time < zDelayMs) {
-            time += deltaSeconds;
+            time += deltaMs;
         }
 
         // Each axis starts spinning once its own delay has passed, and the rotation is frame-rate

@@ -17,8 +17,8 @@ public class RunZone : MonoBehaviour
     /// The zone fires only once per instance because nothing sets this back to true.
     /// </summary>
     private bool activated = true;
-    private GameObject b1;
-    private bool p1 = false;
+    private GameObject ball;
+    private bool rollPending = false;
     public bool conditionVelZNegative = false;
 
     Orbot.InGameHandling orbot;
@@ -34,12 +34,12 @@ public class RunZone : MonoBehaviour
                 if (inside == false && activated)
                 {
                     activated = false;
-                    p1 = true;
-                    b1 = other.gameObject;
+                    rollPending = true;
+                    ball = other.gameObject;
                     orbot = other.gameObject.GetComponent<Orbot.InGameHandling>();
                     GameObject _robot = orbot._ballMeta.actualBall;
                     
-                    _robot.animation["run"].speed = 1.1f * b1.rigidbody.velocity.magnitude / initialSpeed; 
+                    _robot.animation["run"].speed = 1.1f * ball.rigidbody.velocity.magnitude / initialSpeed; 
                     inside = true;
 
                     orbot.setRunning(true);
@@ -99,23 +99,23 @@ public class RunZone : MonoBehaviour
         if (inside)
         {
 
-            _robot.animation["run"].speed = 1.1f * b1.rigidbody.velocity.magnitude / initialSpeed;
+            _robot.animation["run"].speed = 1.1f * ball.rigidbody.velocity.magnitude / initialSpeed;
 
             // The heading and angular velocity are forced again every frame, which keeps the robot
             // facing the zone's direction.
-            b1.transform.rotation = Quaternion.identity;
-            b1.transform.Rotate(new Vector3(0, 180 + yRot, 0));
-            b1.rigidbody.angularVelocity *= 0;
+            ball.transform.rotation = Quaternion.identity;
+            ball.transform.Rotate(new Vector3(0, 180 + yRot, 0));
+            ball.rigidbody.angularVelocity *= 0;
 
             // A slow robot changes back to a ball even while it is still inside the trigger.
-            if (b1.rigidbody.velocity.magnitude < 5)
+            if (ball.rigidbody.velocity.magnitude < 5)
             {
                 goBall();
             }
         }
-        else if(!_robot.animation.isPlaying && p1 && !orbot.isBusy())
+        else if(!_robot.animation.isPlaying && rollPending && !orbot.isBusy())
         {
-            p1 = false;
+            rollPending = false;
             _robot.animation.Play("roll");
         }
     }

@@ -15,13 +15,13 @@ namespace Utils {
     static readonly Lazy<bool> _gamestick = F.lazy(() => deviceModel.Contains("gamestick"));
     static readonly Lazy<bool> _shield    =
       F.lazy(() => deviceModel.Contains("shield") || 
-      InputManager.Devices.SelectMany(id => F.opt(id as UnityInputDevice).asEnum()).Any(id => id.Profile is NVidiaShieldAndroidProfile));
+      InputManager.Devices.SelectMany(device => F.opt(device as UnityInputDevice).asEnum()).Any(device => device.Profile is NVidiaShieldAndroidProfile));
     /// <summary>
     /// Only gamepad profiles are checked, so this stays false until such a controller is connected
     /// at first read.
     /// </summary>
     static readonly Lazy<bool> _androidTv =
-        F.lazy(() => InputManager.Devices.SelectMany(id => F.opt(id as UnityInputDevice).asEnum()).Any(id => id.Profile is AndroidTvGamepadProfile));
+        F.lazy(() => InputManager.Devices.SelectMany(device => F.opt(device as UnityInputDevice).asEnum()).Any(device => device.Profile is AndroidTvGamepadProfile));
 
     public static bool isDesktop { get { return SystemInfo.deviceType == DeviceType.Desktop; } }
     /// <summary>

@@ -100,21 +100,21 @@ namespace Menu.Screens {
       // Only endless mode watches friends' scores; the returned subscription also owns the inner
       // level-time subscription so that OnExit can release both.
       scoresSubscription = gameMode.endlessGM.map(egm => {
-        var scoreSub = F.none<ISubscription>();
+        var levelTimeSub = F.none<ISubscription>();
         var scoresS = egm.scores.flatMap(a => a.asEnum())
           .subscribe(s => {
             var beater =
               new Data.FBScoreBeater(s, 20, 5, onScoreBeaten, true);
             // Each new board releases the previous board's level-time subscription, so only one
             // beater follows the level time.
-            scoreSub.each(a => { a.unsubscribe(); });
-            scoreSub = F.some(
+            levelTimeSub.each(a => { a.unsubscribe(); });
+            levelTimeSub = F.some(
               Utils.LevelState.levelTimeRef.subscribe(a => { beater.currentScore = (long) a; })
             );
           });
         return Subscription.a(() => {
           scoresS.unsubscribe();
-          scoreSub.each(a => { a.unsubscribe(); });
+          levelTimeSub.each(a => { a.unsubscribe(); });
         });
       });
       foreach (var orbot in orbots) {

@@ -112,13 +112,13 @@ namespace Menu.Screens {
       if (levelsUnlocked[GeneralInfo.LEVEL_PER_WORLD_COUNT])
         lockedPainted = true;
       var rect = new Rect(0, MenuAssets.Instance.lvlFH * 1.9f, MenuAssets.Instance.lvlFW, MenuAssets.Instance.lvlFH);
-      var shapeX = Screen.width / 2 - MenuAssets.Instance.spacing - 2.75f * MenuAssets.Instance.lvlFW;
-      const int x = 5;
-      const int y = 3;
+      var rowStartX = Screen.width / 2 - MenuAssets.Instance.spacing - 2.75f * MenuAssets.Instance.lvlFW;
+      const int columns = 5;
+      const int rows = 3;
 
-      for (var i = 0; i < y; i++) {
-        rect.x = shapeX;
-        for (var j = 1 + i * x; j < x + 1 + i * x; j++) {
+      for (var i = 0; i < rows; i++) {
+        rect.x = rowStartX;
+        for (var j = 1 + i * columns; j < columns + 1 + i * columns; j++) {
           // The first locked level in grid order becomes the only one a click can offer to unlock;
           // levels after it show the plain locked texture.
           if (!lockedPainted && !levelsUnlocked[j])

@@ -45,16 +45,16 @@ namespace Menu.Screens {
 			else currentStars=3;
 			highscoreResult=Highscores.Highscores.Instance.register(lgm, LevelState.points, LevelState.levelTime);
 			GeneralInfo.unlockLevel(lgm.world, lgm.level+1);
-			Level a = new Level(lgm);
+			Level levelData = new Level(lgm);
 			// The same star count feeds both the award check and the analytics event below, so
 			// both see the same grade.
-			bonusCoinsAwarded=GeneralInfo.setStarsAndCheckForAward(a, currentStars);
+			bonusCoinsAwarded=GeneralInfo.setStarsAndCheckForAward(levelData, currentStars);
 
 			if(GeneralInfo.checkMasteryAchievement(lgm.world)) {
 				Highscores.Highscores.Instance.achieve(new AchievementMastery(lgm.world));
 			}
 
-			Analytics.instance.get.design.levelFinished(a, currentStars);
+			Analytics.instance.get.design.levelFinished(levelData, currentStars);
 			GeneralInfo.checkWorldUnlock();
 			loadedTime=Time.realtimeSinceStartup;
 			// The interstitial is queued through onSuccess, so it runs only once the ads object
@@ -76,7 +76,7 @@ namespace Menu.Screens {
 
 			// Each star is parented under endScreenRoot, so it goes away together with the end
 			// screen.
-			Fn<Vector3, GameObject> prefab = (Vector3 pos) => {
+			Fn<Vector3, GameObject> spawnStar = (Vector3 pos) => {
 				GameObject star = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("star"), pos, Quaternion.identity);
 				star.transform.parent = endScreenRoot.transform;
 				return star;
@@ -87,13 +87,13 @@ namespace Menu.Screens {
 			// they sit at -29.35 and -28.85 around the same centre.
 			if(currentStars == 3) {
 				if(star2e && noStar2) {
-					var star = prefab(new Vector3(-29.6f, 2.3f, 3f));
+					var star = spawnStar(new Vector3(-29.6f, 2.3f, 3f));
 					star.transform.Rotate(new Vector3(270f,0,0));
 					noStar2=false;
 				}
 
 				if(star3e && noStar3) {
-					var star = prefab(new Vector3(-28.6f, 2.3f, 3f));
+					var star = spawnStar(new Vector3(-28.6f, 2.3f, 3f));
 					star.transform.Rotate(new Vector3(270f,0,0));
 					noStar3=false;
 				}
@@ -101,27 +101,27 @@ namespace Menu.Screens {
 				// The noStarN flags stop OnGUI, which runs several times a frame, from creating
 				// the same star more than once.
 				if(star1e && noStar1) {
-					GameObject star = prefab(new Vector3(-29.1f, 2.3f, 3f));
+					GameObject star = spawnStar(new Vector3(-29.1f, 2.3f, 3f));
 					star.GetComponent<Appear>().insideStar.GetComponent<rotateOnY>().mainHack=true;
 					star.transform.Rotate(new Vector3(270f,0,0));
 					noStar1=false;
 				}
 			} else if(currentStars == 2) {
 				if(star1e && noStar1) {
-					GameObject star = prefab(new Vector3(-29.35f, 2.3f, 3f));
+					GameObject star = spawnStar(new Vector3(-29.35f, 2.3f, 3f));
 					star.GetComponent<Appear>().insideStar.GetComponent<rotateOnY>().mainHack=true;
 					star.transform.Rotate(new Vector3(270f,0,0));
 					noStar1=false;
 				}
 
 				if(star2e && noStar2) {
-					var star = prefab(new Vector3(-28.85f, 2.3f, 3f));
+					var star = spawnStar(new Vector3(-28.85f, 2.3f, 3f));
 					star.transform.Rotate(new Vector3(270f,0,0));
 					noStar2=false;
 				}
 			} else {
 				if(star1e && noStar1) {
-					GameObject star = prefab(new Vector3(-29.1f, 2.3f, 3f));
+					GameObject star = spawnStar(new Vector3(-29.1f, 2.3f, 3f));
 					star.GetComponent<Appear>().insideStar.GetComponent<rotateOnY>().mainHack=true;
 					star.transform.Rotate(new Vector3(270f,0,0));
 					noStar1=false;

@@ -139,16 +139,16 @@ namespace Menu.Screens {
 
         private void drawTabs() {
             bool orbotsActive = menu.screen is OrbotSkins;
-            Texture orbotType = orbotsActive ? tabSelectedTexture : tabTexture;
-            Texture upgradesType = (orbotsActive) ? tabTexture : tabSelectedTexture;
-            bool orbot = OGUI.button(rRect(0.34999996f, 0.07f, 0.3f, 0.061574075f), orbotType, ScaleMode.ScaleToFit);
+            Texture orbotsTabTexture = orbotsActive ? tabSelectedTexture : tabTexture;
+            Texture upgradesTabTexture = (orbotsActive) ? tabTexture : tabSelectedTexture;
+            bool orbotsTabClicked = OGUI.button(rRect(0.34999996f, 0.07f, 0.3f, 0.061574075f), orbotsTabTexture, ScaleMode.ScaleToFit);
             OGUI.DrawOutline(rRect(0.34999996f, 0.07f, 0.3f, 0.061574075f), "Orbots", MenuAssets.Instance.lblStyle, Color.black);
-            bool upgrades = OGUI.button(rRect(0.65999997f, 0.07f, 0.3f, 0.061574075f), upgradesType, ScaleMode.ScaleToFit);
+            bool upgradesTabClicked = OGUI.button(rRect(0.65999997f, 0.07f, 0.3f, 0.061574075f), upgradesTabTexture, ScaleMode.ScaleToFit);
             OGUI.DrawOutline(rRect(0.65999997f, 0.07f, 0.3f, 0.061574075f), "Upgrades", MenuAssets.Instance.lblStyle, Color.black);
-            if (!orbotsActive && orbot) {
+            if (!orbotsActive && orbotsTabClicked) {
                 menu.screen = new OrbotSkins(ballPicker, previous);
             }
-            if (orbotsActive && upgrades) {
+            if (orbotsActive && upgradesTabClicked) {
                 menu.screen = new OrbotUpgrades(ballPicker, previous);
             }
         }

@@ -72,22 +72,22 @@ namespace Menu.Screens {
             var skyboxMaterial = createSurroundings(world);
             var worlds = new GameObject[players];
 
-            var world_ = GameObject.FindGameObjectWithTag(GeneralInfo.TAG_WORLD);
+            var originalWorld = GameObject.FindGameObjectWithTag(GeneralInfo.TAG_WORLD);
             // Setup cannot continue without the tagged World object, so it fails immediately.
-            if (!world_) {
+            if (!originalWorld) {
                 throw new com.beltelor.TLPLib.IllegalStateException("Cannot find world by tag World");
             }
 
             // Textures and bottom colliders are adjusted on the original before it is copied, so
             // every player's copy inherits them.
-            switchAssetsToWorld(world_, world);
-            var raiseAmount = raiseBottomColliders(world_);
-            var orbots = orbotsFor(worlds, world_, players, skyboxMaterial);
+            switchAssetsToWorld(originalWorld, world);
+            var worldBottom = raiseBottomColliders(originalWorld);
+            var orbots = orbotsFor(worlds, originalWorld, players, skyboxMaterial);
 
             return new InGameRunningScreen.GameResources(
                 worlds
                 , orbots
-                , raiseAmount
+                , worldBottom
             );
         }
 

@@ -33,12 +33,12 @@ namespace Menu.Screens {
                 // The buttons are centred at quarters of the width. At 1920 wide the centres are
                 // 480, 960 and 1440, and each 256px button starts 128px left of its centre.
                 var x = xOffset * (i + 1) - 128;
-                var tex = string.Format("buttons/btn_multiplayer_{0}p", i + minPlayers);
+                var texturePath = string.Format("buttons/btn_multiplayer_{0}p", i + minPlayers);
                 playerBtns[i] =
                     new TextureDetails(
                         new Rect(x, y, 256, 256),
-                        Asset.texture(tex),
-                        Asset.texture(tex + "_highlighted")
+                        Asset.texture(texturePath),
+                        Asset.texture(texturePath + "_highlighted")
                     );
             }
         }

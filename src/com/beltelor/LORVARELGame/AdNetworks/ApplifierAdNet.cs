@@ -26,13 +26,13 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
 			// Holds at most one pending rewarded-video result, the one from the most recent show.
 			Option<FutureImpl<bool>> incentivizedVideoWatched = F.none<FutureImpl<bool>>();
 			var go = new GameObject("Applifier");
-			var unity = go.AddComponent<UnityAds>();
-			unity.gameIdForIOS = unity.gameIdForAndroid = config.applifier.gameId;
-			unity.debugModeEnabled = false;
-			unity.testModeEnabled = false;
+			var unityAds = go.AddComponent<UnityAds>();
+			unityAds.gameIdForIOS = unityAds.gameIdForAndroid = config.applifier.gameId;
+			unityAds.debugModeEnabled = false;
+			unityAds.testModeEnabled = false;
 			// The game ids and flags are set before this call, which applies them to the
 			// component.
-			unity.AwakeToStartChanged();
+			unityAds.AwakeToStartChanged();
 
 			var log = new Act<string>(msg => {});
 
